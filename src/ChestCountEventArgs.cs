@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+public class ChestCountEventArgs : EventArgs
+{
+    public int count;
+
+    /// <summary>
+    /// Stores the count as given; negative values are not rejected.
+    /// </summary>
+    public ChestCountEventArgs(int c)
+    {
+        count = c;
+    }
+}

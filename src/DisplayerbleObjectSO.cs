@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty asset type.
+/// </summary>
+[CreateAssetMenu]
+
+public class DisplayerbleObjectSO : ScriptableObject
+{
+    
+}

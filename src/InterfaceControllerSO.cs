@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset referencing an InterfaceController.
+/// </summary>
+[CreateAssetMenu] 
+public class InterfaceControllerSO : ScriptableObject
+{
+    public InterfaceController interfaceController;
+}

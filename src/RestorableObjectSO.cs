@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+
+public class RestorableObjectSO : ScriptableObject
+{
+    public RestorableObject restorableObject;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// InStack is the number of items one craft yields.
+/// </summary>
+public class StackableRecipe : CraftRecipe
+{
+    public int InStack;
+}

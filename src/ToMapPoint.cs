@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Player contact loads the global map through GameManager.
+/// </summary>
+public class ToMapPoint : MonoBehaviour
+{
+    private GameManager gameManager;
+    private string playerTag = "Player";
+    private string gameMan = "GameManager";
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.tag == playerTag)
+        {
+            gameManager = GameObject.FindGameObjectWithTag(gameMan).GetComponent<GameManager>();
+            gameManager.LoadingMapScene();
+        }
+    }
+}
