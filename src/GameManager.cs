@@ -1,5 +1,4 @@
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,7 +50,7 @@ public class GameManager : MonoBehaviour
     [HideInInspector] public string currentID;
     private bool startLoading;
     private bool playerLoaded;
-    private readonly string webTest = "http://test.game-backend.example/api/";
+    public string webTest = "http://test.game-backend.example/api/";
     private readonly string webBase = "http://live.game-backend.example/api/";
     private Vector3 loadingPosition = new Vector3(0, 0, 0);
 

@@ -1,12 +1,9 @@
-using ActionCode.ShapeCreator;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using AdvancedStuff;
 using UnityEngine.Purchasing;
 using DG.Tweening;
-using BrabeRix.Utility;
 
 public class Inventory : MonoBehaviour
 {

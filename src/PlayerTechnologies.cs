@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
-using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
 using System.Globalization;
 

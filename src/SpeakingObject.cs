@@ -1,4 +1,3 @@
-using Stores.Api;
 using System;
 using System.Collections;
 using System.Collections.Generic;

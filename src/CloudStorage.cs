@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Granted items that did not fit into the inventory yet. GameManager uploads cloudItems to the
+/// server and downloads them into PlayerPrefs "cloud_storage".
+/// </summary>
+[CreateAssetMenu(menuName = "Inventory/Cloud Storage", fileName = "CloudStorage")]
+public class CloudStorage : ScriptableObject
+{
+    public CloudItemsData cloudItems = new CloudItemsData();
+
+    private const string saveKey = "cloud_storage";
+
+    /// <summary>
+    /// Replaces the items with the downloaded ones; nothing changes when none were downloaded.
+    /// </summary>
+    public void LoadFromPrefs()
+    {
+        string json = PlayerPrefs.GetString(saveKey, string.Empty);
+        if (json == string.Empty)
+            return;
+
+        CloudItemsData data = JsonUtility.FromJson<CloudItemsData>(json);
+        if (data == null)
+            return;
+
+        cloudItems = data;
+        if (cloudItems.cloudItems == null)
+            cloudItems.cloudItems = new List<CloudItem>();
+    }
+
+    /// <summary>
+    /// Keeps count more of the named item; equal names share one entry.
+    /// </summary>
+    public void Add(string itemName, int count)
+    {
+        if (count <= 0)
+            return;
+
+        CloudItem item = cloudItems.cloudItems.Find(someItem => someItem.imageName == itemName);
+        if (item != null)
+            item.count += count;
+        else
+            cloudItems.cloudItems.Add(new CloudItem(itemName, count));
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays the player's own sounds through the AudioSource on the player.
+/// </summary>
+public class PlayerSoundManager : MonoBehaviour
+{
+    public AudioClip eatClip;
+    public AudioClip drinkClip;
+
+    private AudioSource audioSource;
+
+    private void Awake()
+    {
+        audioSource = GetComponent<AudioSource>();
+    }
+
+    public void PlayerEat()
+    {
+        Play(eatClip);
+    }
+
+    public void PlayerDrink()
+    {
+        Play(drinkClip);
+    }
+
+    /// <summary>
+    /// A missing source or clip plays nothing.
+    /// </summary>
+    private void Play(AudioClip clip)
+    {
+        if (audioSource != null && clip != null)
+        {
+            audioSource.clip = clip;
+            audioSource.Play();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The shop panel with its tabs (panels); one tab is shown at a time.
+/// </summary>
+public class ShopDisplay : MonoBehaviour
+{
+    [Tooltip("Tab that sells gold coins")]
+    public GameObject coinPanel;
+    [Tooltip("The shop's other tabs")]
+    public List<GameObject> otherPanels = new List<GameObject>();
+
+    /// <summary>
+    /// Shows the gold-coin tab and hides the others.
+    /// </summary>
+    public void ShowCoin()
+    {
+        foreach (GameObject panel in otherPanels)
+        {
+            if (panel != null)
+            {
+                panel.SetActive(false);
+            }
+        }
+        if (coinPanel != null)
+        {
+            coinPanel.SetActive(true);
+        }
+    }
+}
