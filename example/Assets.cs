@@ -113,6 +113,7 @@ namespace Example
             CreatePlayerAssets();
             CreateInventoryAssets();
             CreateCraftAssets();
+            CreateQuestsAssets();
             CreateCombatAssets();
             CreateMapAssets();
             CreateInterfaceAssets();
@@ -122,6 +123,7 @@ namespace Example
         partial void CreatePlayerAssets();
         partial void CreateInventoryAssets();
         partial void CreateCraftAssets();
+        partial void CreateQuestsAssets();
         partial void CreateCombatAssets();
         partial void CreateMapAssets();
         partial void CreateInterfaceAssets();

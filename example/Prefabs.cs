@@ -129,6 +129,7 @@ namespace Example
             AddPlayerParts(root);
             AddInventoryParts(root);
             AddCraftParts(root);
+            AddQuestsParts(root);
             AddCombatParts(root);
             AddMapParts(root);
             AddInterfaceParts(root);
@@ -150,8 +151,22 @@ namespace Example
         {
             Assets a = assets;
             GameObject root = EngineHost.CreatePrefab("UserInterface", typeof(RectTransform), typeof(Canvas), typeof(AudioSource),
-                typeof(InterfaceController), typeof(InterfaceSoundManager), typeof(InterfaceCameraController));
+                typeof(InterfaceController), typeof(InterfaceSoundManager), typeof(InterfaceCameraController),
+                typeof(PopUpController), typeof(AppodealManager));
             root.GetComponent<InterfaceCameraController>().scenesManager = a.scenesManager;
+            // The pop-up's panel, keys and assets; its widgets and buttons come with the interface area.
+            PopUpController popUp = root.GetComponent<PopUpController>();
+            popUp.popUp = Make.Hidden(root, "PopUp", typeof(RectTransform), typeof(Image)).transform;
+            popUp.localizationDictionary = a.localizationDictionary;
+            popUp.playerStatsSO = a.playerStatsSO;
+            popUp.deleteConfirmSubject = "_popup_delete";
+            popUp.spendGoldConfirmSubject = "_popup_spend_gold";
+            popUp.noSpaceSubject = "_popup_no_space";
+            popUp.energyGetSubject = "_popup_energy";
+            popUp.techCoinGetSubject = "_popup_tech_coin";
+            popUp.confirmText = "_popup_confirm";
+            popUp.cancelText = "_popup_cancel";
+            popUp.showVideoText = "_popup_video";
             InterfaceController ic = root.GetComponent<InterfaceController>();
             ic.ICSO = a.ICSO;
             ic.scenesManager = a.scenesManager;
@@ -188,6 +203,7 @@ namespace Example
             AddPlayerPanels(ic);
             AddInventoryPanels(ic);
             AddCraftPanels(ic);
+            AddQuestsPanels(ic);
             AddCombatPanels(ic);
             AddMapPanels(ic);
             AddInterfacePanels(ic);
@@ -225,16 +241,18 @@ namespace Example
             return root;
         }
 
-        // Hooks of the later areas (player, inventory, craft, combat, map, interface), each implemented in its own file.
+        // Hooks of the later areas (player, inventory, craft, quests, combat, map, interface), each implemented in its own file.
         partial void AddPlayerParts(GameObject player);
         partial void AddInventoryParts(GameObject player);
         partial void AddCraftParts(GameObject player);
+        partial void AddQuestsParts(GameObject player);
         partial void AddCombatParts(GameObject player);
         partial void AddMapParts(GameObject player);
         partial void AddInterfaceParts(GameObject player);
         partial void AddPlayerPanels(InterfaceController ui);
         partial void AddInventoryPanels(InterfaceController ui);
         partial void AddCraftPanels(InterfaceController ui);
+        partial void AddQuestsPanels(InterfaceController ui);
         partial void AddCombatPanels(InterfaceController ui);
         partial void AddMapPanels(InterfaceController ui);
         partial void AddInterfacePanels(InterfaceController ui);

@@ -81,7 +81,8 @@ namespace Example
             return boot;
         }
 
-        private BootScene BuildBoot(string serverUrl)
+        /// <summary>The boot scene's objects. This and the other Build* methods run inside a scene build (CreateBoot, Register).</summary>
+        public BootScene BuildBoot(string serverUrl)
         {
             Assets a = assets;
             var b = new BootScene();
@@ -130,9 +131,18 @@ namespace Example
             Make.Listener(cam, a.showUIScreen, follower.OnPlayerWasLoaded);
 
             BuildLoadingScreen(b);
-            b.oldVersionPanel = MessagePanel("OldVersionCanvas", a.showOldVersion, "_old_version");
-            b.networkErrorPanel = MessagePanel("NetworkErrorCanvas", a.showNetworkErrorScreen, "_network_error");
-            AddBootContent(b);
+            // The old version is found before anything is downloaded, so its text is not a localized one.
+            b.oldVersionPanel = MessagePanel("OldVersionCanvas", a.showOldVersion);
+            Make.Text(b.oldVersionPanel, "Message", "Update the game: a newer version is required.");
+            b.networkErrorPanel = MessagePanel("NetworkErrorCanvas", a.showNetworkErrorScreen);
+            Make.Localized(b.networkErrorPanel, "Message", "_network_error", a.localizationDictionary);
+            AddPlayerBoot(b);
+            AddInventoryBoot(b);
+            AddCraftBoot(b);
+            AddQuestsBoot(b);
+            AddCombatBoot(b);
+            AddMapBoot(b);
+            AddInterfaceBoot(b);
             return b;
         }
 
@@ -166,23 +176,22 @@ namespace Example
             Make.Listener(canvas, a.hideLoadingScreen, () => panel.SetActive(false));
         }
 
-        /// <summary>An always-active canvas whose listener shows its hidden message panel.</summary>
-        private GameObject MessagePanel(string name, GameEvent show, string key)
+        /// <summary>An always-active canvas whose listener shows its hidden panel.</summary>
+        private static GameObject MessagePanel(string name, GameEvent show)
         {
             GameObject canvas = new GameObject(name, typeof(Canvas));
             GameObject panel = Make.Hidden(canvas, "Panel", typeof(Image));
-            Make.Localized(panel, "Message", key, assets.localizationDictionary);
             Make.Listener(canvas, show, () => panel.SetActive(true));
             return panel;
         }
 
-        private void BuildPromo()
+        public void BuildPromo()
         {
             GameObject canvas = new GameObject("PromoCanvas", typeof(Canvas));
             promo = new PromoScene { continueButton = Make.Button(canvas, "Continue", assets.promoContinue.Raise) };
         }
 
-        private void BuildCreation()
+        public void BuildCreation()
         {
             Assets a = assets;
             var c = new CreationScene();
@@ -221,7 +230,8 @@ namespace Example
             return clothes.transform;
         }
 
-        private void BuildLevel(string name)
+        /// <summary>A game scene: the spawn points, the ground and, at home, the chest and the well; then the areas' hooks.</summary>
+        public void BuildLevel(string name)
         {
             var l = new LevelScene { name = name };
             l.ground = new GameObject("Ground", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Ground") };
@@ -240,6 +250,7 @@ namespace Example
             AddPlayerContent(l);
             AddInventoryContent(l);
             AddCraftContent(l);
+            AddQuestsContent(l);
             AddCombatContent(l);
             AddMapContent(l);
             AddInterfaceContent(l);
@@ -272,17 +283,24 @@ namespace Example
             return well;
         }
 
-        private void BuildNetworkError()
+        public void BuildNetworkError()
         {
             GameObject canvas = new GameObject("NetworkErrorScene", typeof(Canvas));
             Make.Localized(canvas, "Message", "_network_error", assets.localizationDictionary);
         }
 
         // Hooks of the later areas, each implemented in its own file.
-        partial void AddBootContent(BootScene boot);
+        partial void AddPlayerBoot(BootScene boot);
+        partial void AddInventoryBoot(BootScene boot);
+        partial void AddCraftBoot(BootScene boot);
+        partial void AddQuestsBoot(BootScene boot);
+        partial void AddCombatBoot(BootScene boot);
+        partial void AddMapBoot(BootScene boot);
+        partial void AddInterfaceBoot(BootScene boot);
         partial void AddPlayerContent(LevelScene level);
         partial void AddInventoryContent(LevelScene level);
         partial void AddCraftContent(LevelScene level);
+        partial void AddQuestsContent(LevelScene level);
         partial void AddCombatContent(LevelScene level);
         partial void AddMapContent(LevelScene level);
         partial void AddInterfaceContent(LevelScene level);

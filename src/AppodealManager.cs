@@ -99,8 +99,7 @@ public class AppodealManager : MonoBehaviour, INonSkippableVideoAdListener {
     }
 
     /// <summary>
-    /// Rewards only on a finished video; closing early pays nothing. Craft is matched but grants
-    /// nothing here.
+    /// Rewards only on a finished video; closing early pays nothing.
     /// </summary>
     public void onNonSkippableVideoFinished()
     {
@@ -115,6 +114,8 @@ public class AppodealManager : MonoBehaviour, INonSkippableVideoAdListener {
                 playerTechnologies.ChangeBuilTime(buildTimeDecrement);
                 break;
             case AppodealType.Craft:
+                if (craftQueueController.craftQueue[0].itemID != -1)
+                    craftQueueController.craftQueue[0].timeToCraft = Mathf.Max(0, craftQueueController.craftQueue[0].timeToCraft - craftTimeDecrement);
                 break;
             case AppodealType.LootBox:
                 rewardsDisplayer.AfterAdWached();

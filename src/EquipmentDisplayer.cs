@@ -8,6 +8,7 @@ public class EquipmentDisplayer : MonoBehaviour
 	public InventorySO inventorySO;
 	public SelectedItemController Selector;
 	public List<EquipmnetItemView> itemsView;
+	public TransformSO cameraTransform;
     private void Awake()
     {
 		// Binding waits in a coroutine because the inventory may not exist yet at Awake.
@@ -42,6 +43,7 @@ public class EquipmentDisplayer : MonoBehaviour
 	public void OnEnable()
     {
 		// Reads inventorySO.inventory without a null check, unlike DisplayItems.
+		cameraTransform.transform = inventorySO.inventory.transform.Find("InUICamera");
 		inventorySO.inventory.transform.Find("InUICamera").gameObject.SetActive(true);
 		DisplayItems();
     }

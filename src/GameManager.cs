@@ -258,6 +258,9 @@ public class GameManager : MonoBehaviour
             }
             else
             {
+                // The home chest and the restorable objects read their saves when their scene starts, before DownloadParameters runs.
+                yield return StartCoroutine(DownloadPlayerChest());
+                yield return StartCoroutine(DownloadPlayerRestObjects());
                 StartCoroutine(GetPlayerRaftState());
             }
         }
@@ -952,7 +955,7 @@ public class GameManager : MonoBehaviour
             if (www.isNetworkError || www.isHttpError)
 			{
                 Debug.Log(www.error);
-                PlayerPrefs.SetString(questKey, www.downloadHandler.text);
+                PlayerPrefs.SetString(questKey, string.Empty);
             }
             else
             {
@@ -1159,6 +1162,7 @@ public class GameManager : MonoBehaviour
             else
             {
                 PlayerPrefs.SetString(playerCloudKey, www.downloadHandler.text);
+                cloudStorage.LoadFromPrefs();
             }
         }
         downloadPlayerCloud = null;

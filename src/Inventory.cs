@@ -499,7 +499,7 @@ public class Inventory : MonoBehaviour
         if (receivingSlot.ItemID != incomingSlot.ItemID)
             InventorySlot.SwapItems(receivingSlot, incomingSlot);
         else
-            InventorySlot.StackItems(receivingSlot, incomingSlot);
+            InventorySlot.StackItems(incomingSlot, receivingSlot);
 
         CheckDefaultModels();
     }

@@ -24,7 +24,7 @@ public class PlayerAttackDecision : PlayerDecision
             return false;
         }
         if (controller.stateEnum == PlayerStateEnum.Attack && 
-            controller.playerConroller.horizontalValue != 0 || controller.playerConroller.verticalValue != 0)
+            (controller.playerConroller.horizontalValue != 0 || controller.playerConroller.verticalValue != 0))
         {
             controller.stateEnum = PlayerStateEnum.Deffault;
             return false;

@@ -14,6 +14,8 @@ public class PlayerChestDisplayer : MonoBehaviour
     public Transform Grid;
     public PlayerChestSO playerChest;
     public SelectedItemController Selector;
+    public InventorySO inventorySO;
+    public InventoryDisplayer inventoryDisplayer;
     
     public SelectedButtonController buttonController;
 
@@ -21,6 +23,7 @@ public class PlayerChestDisplayer : MonoBehaviour
 
     [HideInInspector]
     public List<BaseInventoryItemView> displayers;
+    private int currentList;
 
     /// <summary>
     /// Each item view reports display changes, so the Take All state and the selection stay
@@ -53,6 +56,7 @@ public class PlayerChestDisplayer : MonoBehaviour
     /// </summary>
     public void DisplayList(int index)
     {
+        currentList = index;
         List<InventorySlot> slots = playerChest.playerChest.playerChestLists[index];
 
         for (int i = 0; i < displayers.Count; i++)
@@ -63,6 +67,22 @@ public class PlayerChestDisplayer : MonoBehaviour
 
         }
 
+    }
+
+    /// <summary>
+    /// Moves every item of the shown page into the inventory, as far as it has room.
+    /// </summary>
+    public void OnTakeAllButtonClick()
+    {
+        List<InventorySlot> slots = playerChest.playerChest.playerChestLists[currentList];
+        for (int i = 0; i < slots.Count; i++)
+        {
+            if (slots[i].ItemID != InventorySlot.noItemId)
+                inventorySO.inventory.ComplexAdd(slots[i], false);
+        }
+
+        inventoryDisplayer.DisplayInventory();
+        DisplayList(currentList);
     }
 
     public void SetTakeAllButton()

@@ -356,8 +356,7 @@ public class PlayerManager : MonoBehaviour
 
     public void ChangePlayerArmor(int changeArmor)
     {
-        // Adds base armor on top of current armor on every call besides the change.
-        currentPlayerStats.playerCurrentArmor = currentPlayerStats.playerArmor + currentPlayerStats.playerCurrentArmor + changeArmor;
+        currentPlayerStats.playerCurrentArmor = currentPlayerStats.playerCurrentArmor + changeArmor;
 
         armorEvent.Raise();
     }
@@ -419,7 +418,7 @@ public class PlayerManager : MonoBehaviour
     {
         // The decrease is a multiplier on current agent speed, so 0.5 halves it for the duration.
         GetComponent<UnityEngine.AI.NavMeshAgent>().speed *= movementSpeedDecrease;
-        GetComponent<PlayerAnimationController>().ChangeSpeed(movementSpeedDecrease);
+        GetComponent<PlayerAnimationController>().ChangeSpeed(currentPlayerStats.playerCurrentAttackSpeed * attackSpeedDecrease);
         yield return new WaitForSeconds(time);
         // Restores speed from stats, not from the value before the debuff.
         GetComponent<UnityEngine.AI.NavMeshAgent>().speed = currentPlayerStats.playerCurrentMovementSpeed * movementMultiplier;

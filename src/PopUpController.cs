@@ -126,8 +126,7 @@ public class PopUpController : MonoBehaviour
         popUpState = PopUpState.SpendBuildingConfirm;
         popUpSubject.text = localizationDictionary.GetLocalizedValueName(spendGoldConfirmSubject, "not localized");
         popUpDescription.text = localizationDictionary.GetLocalizedValueDescription(spendGoldConfirmSubject, "not localized");
-        // Strictly greater: a player holding exactly _gold sees no confirm or cancel button.
-        if (playerStatsSO.playerManager.currentPlayerStats.goldCoin > _gold)
+        if (playerStatsSO.playerManager.currentPlayerStats.goldCoin >= _gold)
         {
             confirmButton.gameObject.SetActive(true);
             confirmButtonText.text = localizationDictionary.GetLocalizedValueName(confirmText, "not localized");
@@ -148,8 +147,7 @@ public class PopUpController : MonoBehaviour
         popUpState = PopUpState.SpendCraftConfirm;
         popUpSubject.text = localizationDictionary.GetLocalizedValueName(spendGoldConfirmSubject, "not localized");
         popUpDescription.text = localizationDictionary.GetLocalizedValueDescription(spendGoldConfirmSubject, "not localized");
-        // Same strict comparison as Build, so an exact gold balance hides the buttons.
-        if (playerStatsSO.playerManager.currentPlayerStats.goldCoin > _gold)
+        if (playerStatsSO.playerManager.currentPlayerStats.goldCoin >= _gold)
         {
             confirmButton.gameObject.SetActive(true);
             confirmButtonText.text = localizationDictionary.GetLocalizedValueName(confirmText, "not localized");

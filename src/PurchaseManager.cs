@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// Billing, on the GameManager object: registers the shop's products with the store once the
-/// catalog is downloaded.
+/// catalog is downloaded, and buys them.
 /// </summary>
 public class PurchaseManager : MonoBehaviour
 {
@@ -31,5 +31,34 @@ public class PurchaseManager : MonoBehaviour
             }
         }
         StandInStore.Initialize(productIds);
+    }
+
+    /// <summary>
+    /// Asks the store for the product; only a paid purchase grants its gold, tech coins or item
+    /// (the item through the ShoppingManager on this object). Returns whether it was paid.
+    /// </summary>
+    public bool BuyProduct(string productId)
+    {
+        ShopItem item = shopItemStorage != null ? shopItemStorage.items.Find(someItem => someItem.productId == productId) : null;
+        if (item == null || !StandInStore.Purchase(productId))
+        {
+            Debug.Log("Purchase of " + productId + " is not paid");
+            return false;
+        }
+
+        PlayerStatsSO playerStatsSO = GetComponent<GameManager>().playerStatsSO;
+        if (item.goldCoin != 0)
+        {
+            playerStatsSO.ChangeGoldCoin(item.goldCoin);
+        }
+        if (item.techCoin != 0)
+        {
+            playerStatsSO.ChangeTechCoin(item.techCoin);
+        }
+        if (!string.IsNullOrEmpty(item.itemName))
+        {
+            GetComponent<ShoppingManager>().AddReward(item.itemName, true, item.count);
+        }
+        return true;
     }
 }

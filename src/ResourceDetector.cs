@@ -102,7 +102,7 @@ public class ResourceDetector : MonoBehaviour
         {
             // The current resource is kept as the starting candidate while it is still valid, so a
             // target stays selected across scans.
-            Transform t = currentResource == null || !currentResource.gameObject.activeInHierarchy || currentResource.gameObject.layer != mask ? targets[0].transform : currentResource;
+            Transform t = currentResource == null || !currentResource.gameObject.activeInHierarchy || (mask.value & (1 << currentResource.gameObject.layer)) == 0 ? targets[0].transform : currentResource;
             for (int i = 0; i < targets.Length; i++)
             {
                 // A new target wins only if it is closer by more than deltaDistance; with 0.5, a

@@ -26,9 +26,11 @@ public class RestorableObjectDisplayer : MonoBehaviour
 
 	private List<RestoreSlotItemView> TopList;
 	private List<RestoreSlotItemView> BottomList;
+	private string buildButtonText;
 
 	void Awake()
 	{
+		buildButtonText = BuildButton.GetComponentInChildren<Text>().text;
 		StartCoroutine(SetSlots());
 	}
 
@@ -77,7 +79,11 @@ public class RestorableObjectDisplayer : MonoBehaviour
 			BuildButton.interactable = false;
 			BuildButton.GetComponentInChildren<Text>().text = "Ready";
 		}
-		else BuildButton.interactable = restorableObjectSO.restorableObject.CheckIsDone();
+		else
+		{
+			BuildButton.interactable = restorableObjectSO.restorableObject.CheckIsDone();
+			BuildButton.GetComponentInChildren<Text>().text = buildButtonText;
+		}
 	}
 
 	private void DisplayItems()

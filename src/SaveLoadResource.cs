@@ -21,6 +21,6 @@ public class SaveLoadResource
         if (PlayerPrefs.GetString(resourceName, string.Empty) == string.Empty)
             return DateTime.Now - timeSpan;
         DateTime time = (DateTime)JsonUtility.FromJson<JsonDateTime>(PlayerPrefs.GetString(resourceName, string.Empty));
-        return time;
+        return time.ToLocalTime();
     }
 }

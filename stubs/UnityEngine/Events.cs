@@ -11,29 +11,67 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>
-    /// Listeners run in the order added; an exception in one is logged and the others still run.
-    /// The host adds with AddListener what the Inspector would have set. Instantiate copies the
-    /// listeners: one whose target is an object of the copied hierarchy is rebound to the copy
-    /// (method-group listeners such as `button.onClick.AddListener(panel.Show)`); others (lambdas,
-    /// outside objects) are shared as they are.
+    /// Two kinds of calls, as in Unity. Persistent calls (what the Inspector stores; the host adds them
+    /// with UnityEditor.Events.UnityEventTools) run first, in the order added, optionally with one fixed
+    /// argument (bool, int, float, string or an Object) instead of the event's arguments. Runtime
+    /// listeners (AddListener) run after them, in the order added; RemoveListener and
+    /// RemoveAllListeners touch only these. A call whose target is a destroyed Object is skipped; an
+    /// exception in one call is logged and the others still run. Instantiate copies both kinds: a call
+    /// whose target is an object of the copied hierarchy is rebound to the copy (also runtime
+    /// method-group listeners such as `button.onClick.AddListener(panel.Show)`), and so is a persistent
+    /// call's Object argument; others (lambdas, outside objects, assets) are shared as they are.
     /// </summary>
     [Serializable]
     public abstract class UnityEventBase
     {
+        /// <summary>A stored Inspector call: target and method in `call`; `invoke` passes the fixed argument (null: the event's own arguments).</summary>
+        internal sealed class PersistentCall
+        {
+            public Delegate call;
+            public object argument;
+            public Action<Delegate, object> invoke;
+        }
+
         [NonSerialized] private List<Delegate> calls = new List<Delegate>();
+        [NonSerialized] private List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         private List<Delegate> Calls => calls ??= new List<Delegate>();
+        internal List<PersistentCall> Persistent => persistentCalls ??= new List<PersistentCall>();
 
         protected void AddCall(Delegate d) { if (d != null) Calls.Add(d); }
         protected void RemoveCall(Delegate d) => Calls.RemoveAll(c => c.Equals(d));
         public void RemoveAllListeners() => Calls.Clear();
-        public int GetPersistentEventCount() => 0;
+        public int GetPersistentEventCount() => Persistent.Count;
+        public Object GetPersistentTarget(int index) => Persistent[index].call.Target as Object;
+        public string GetPersistentMethodName(int index) => Persistent[index].call.Method.Name;
         internal int ListenerCount => Calls.Count;
+
+        internal void AddPersistent(Delegate call, object argument, Action<Delegate, object> invoke)
+        {
+            if (call == null) throw new ArgumentNullException(nameof(call));
+            if (!(call.Target is Object) || call.GetInvocationList().Length != 1)
+                throw new ArgumentException("Could not register callback " + call.Method.Name + " on " + call.Method.DeclaringType?.Name
+                    + ": a persistent call needs a method of a UnityEngine.Object (no lambda or static method).");
+            Persistent.Add(new PersistentCall { call = call, argument = argument, invoke = invoke });
+        }
+
+        private static bool Live(Delegate d) => !(d.Target is Object o) || o != null;
 
         protected void InvokeEach<T>(Action<T> invoke) where T : Delegate
         {
+            foreach (PersistentCall p in Persistent.ToArray())
+            {
+                if (!Live(p.call)) continue;
+                try
+                {
+                    if (p.invoke != null) p.invoke(p.call, p.argument);
+                    else invoke((T)p.call);
+                }
+                catch (Exception e) { Debug.LogException(e); }
+            }
             foreach (Delegate d in Calls.ToArray())
             {
+                if (!Live(d)) continue;
                 try { invoke((T)d); }
                 catch (Exception e) { Debug.LogException(e); }
             }
@@ -41,14 +79,20 @@ namespace UnityEngine.Events
 
         internal UnityEventBase CloneRemapped(Func<object, object> remap)
         {
-            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (Delegate d in Calls)
+            Delegate Rebind(Delegate d)
             {
                 object target = d.Target, mapped = remap(target);
-                if (target != null && !ReferenceEquals(mapped, target) && !d.Method.IsStatic)
-                    copy.Calls.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
-                else copy.Calls.Add(d);
+                return target != null && !ReferenceEquals(mapped, target) && !d.Method.IsStatic
+                    ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d;
             }
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (PersistentCall p in Persistent)
+                copy.Persistent.Add(new PersistentCall
+                {
+                    call = Rebind(p.call), invoke = p.invoke,
+                    argument = p.argument is Object ? remap(p.argument) : p.argument
+                });
+            foreach (Delegate d in Calls) copy.Calls.Add(Rebind(d));
             return copy;
         }
     }
