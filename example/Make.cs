@@ -8,7 +8,8 @@ namespace Example
 {
     /// <summary>
     /// Small helpers that make objects as a scene or prefab file would hold them. A child of a prefab
-    /// stays a prefab part (no callbacks); a child of a scene object joins that scene.
+    /// stays a prefab part (no callbacks); a child of a scene object joins that scene. A child takes
+    /// its parent's layer.
     /// </summary>
     public static class Make
     {

@@ -17,6 +17,7 @@ public class PlayerAnimationController : MonoBehaviour
     int attackSpeedFloat = Animator.StringToHash("attackSpeed");
     int hasItemInHandBool = Animator.StringToHash("hasItemInHand");
     int playerDieTrigger = Animator.StringToHash("playerDie");
+    int collectTrigger = Animator.StringToHash("collect");
 
     private PlayerManager playerManager;
 
@@ -69,6 +70,16 @@ public class PlayerAnimationController : MonoBehaviour
         Animator a = GetAnimator();
         if (a != null)
             a.SetBool(hasItemInHandBool, false);
+    }
+
+    /// <summary>
+    /// Starts one collect swing.
+    /// </summary>
+    public void PlayerCollectEnable()
+    {
+        Animator a = GetAnimator();
+        if (a != null)
+            a.SetTrigger(collectTrigger);
     }
 
     public void PlayerDieEnable()

@@ -13,6 +13,7 @@ public class PlayerStateController : MonoBehaviour
     public PlayerState remainState;
 
     public BoolSO attackButtonPressed;
+    public BoolSO collectButtonPressed;
 
     [HideInInspector] public PlayerAnimationController animatorController;
     [HideInInspector] public NavMeshAgent navMeshAgent;
@@ -29,6 +30,14 @@ public class PlayerStateController : MonoBehaviour
     /// True from the start of a swing until the attack animation reports its end.
     /// </summary>
     [HideInInspector] public bool inAttack;
+    /// <summary>
+    /// The resource worked on from the arrival at it until the collect ends.
+    /// </summary>
+    [HideInInspector] public Transform currentResource;
+    /// <summary>
+    /// True from the start of a collect swing until the collect animation reports its end.
+    /// </summary>
+    [HideInInspector] public bool inCollect;
     [HideInInspector] public PlayerStateEnum stateEnum;
 
     private void Awake()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -20,8 +21,8 @@ namespace Example
         partial void AddCraftPanels(InterfaceController ui)
         {
             GameObject root = ui.gameObject;
-            PopUpController popUp = root.GetComponent<PopUpController>() ?? root.AddComponent<PopUpController>();
-            AppodealManager ads = root.GetComponent<AppodealManager>() ?? root.AddComponent<AppodealManager>();
+            PopUpController popUp = root.GetComponent<PopUpController>();
+            AppodealManager ads = root.GetComponent<AppodealManager>();
             ShowDescriptionOfItem description = Description(ui.backDeffInterface.gameObject);
             CraftPanel(ui, popUp, ads, description);
             TechPanel(ui.technologiesPanel.gameObject, ads, description);
@@ -45,7 +46,8 @@ namespace Example
             craft.showDescription = description;
 
             GameObject tabs = Make.Child(panel, "Tabs", typeof(RectTransform));
-            for (int i = 0; i < CraftTabs.Length; i++) ArgumentCall.Button(tabs, CraftTabs[i] + "Tab", craft, nameof(craft.LoadRecipesTable), i);
+            for (int i = 0; i < CraftTabs.Length; i++)
+                UnityEventTools.AddIntPersistentListener(Make.Button(tabs, CraftTabs[i] + "Tab").onClick, craft.LoadRecipesTable, i);
             craft.recipesContainer = Make.Child(panel, "Recipes", typeof(RectTransform)).transform;
             craft.recipePrefab = RecipeCell();
             craft.NoRecipe = EngineHost.CreatePrefab("NoRecipe", typeof(RectTransform), typeof(Image));
@@ -62,9 +64,9 @@ namespace Example
             craft.CraftButton = Make.Button(details, "CraftButton", craft.CraftSelectedObject);
             GameObject counter = Make.Child(details, "Counter", typeof(RectTransform));
             craft.CounterTransform = counter.transform;
-            ArgumentCall.Button(counter, "Minus", craft, nameof(craft.UpdateCount), false);
+            UnityEventTools.AddBoolPersistentListener(Make.Button(counter, "Minus").onClick, craft.UpdateCount, false);
             craft.CountToCraftText = Make.Text(counter, "Count", "1");
-            ArgumentCall.Button(counter, "Plus", craft, nameof(craft.UpdateCount), true);
+            UnityEventTools.AddBoolPersistentListener(Make.Button(counter, "Plus").onClick, craft.UpdateCount, true);
 
             // The queue: the current item with its timer, skip and ad buttons, then the waiting slots.
             GameObject queueObject = Make.Child(panel, "Queue", typeof(RectTransform), typeof(CraftQueueDisplayer));
@@ -177,8 +179,10 @@ namespace Example
             tech.scrollRect = scroll.GetComponent<ScrollRect>();
             tech.techContainer = Make.Child(scroll, "Content", typeof(RectTransform)).transform;
             tech.techPrefab = TechCard();
-            tech.leftButton = ArgumentCall.Button(panel, "LeftArrow", tech, nameof(tech.MoveScroll), false);
-            tech.rightButton = ArgumentCall.Button(panel, "RightArrow", tech, nameof(tech.MoveScroll), true);
+            tech.leftButton = Make.Button(panel, "LeftArrow");
+            UnityEventTools.AddBoolPersistentListener(tech.leftButton.onClick, tech.MoveScroll, false);
+            tech.rightButton = Make.Button(panel, "RightArrow");
+            UnityEventTools.AddBoolPersistentListener(tech.rightButton.onClick, tech.MoveScroll, true);
 
             GameObject details = Make.Child(panel, "Details", typeof(RectTransform));
             tech.dispTechImage = Make.Image(details, "Image");

@@ -16,7 +16,7 @@ namespace Example
     {
         /// <summary>Paths under the UI root of the parts tests and other areas find on the live interface.</summary>
         public const string SettingsPath = "SettingsPanel", HudSettings = "MainGameInterface/SettingsButton",
-            HudShop = "MainGameInterface/ShopButton", HudGold = "MainGameInterface/GoldButton", CraftBadge = "MainGameInterface/CraftBadge",
+            HudShop = "MainGameInterface/ShopButton", HudGold = "MainGameInterface/GoldButton", BadgePath = "MainGameInterface/CraftBadge",
             ShopItemsTab = "BackDeffInterface/ShopPanel/ItemsTabButton", ShopGoldTab = "BackDeffInterface/ShopPanel/GoldTabButton",
             ShopItems = "BackDeffInterface/ShopPanel/ItemsPanel", ShopCoins = "BackDeffInterface/ShopPanel/CoinPanel",
             FreeCoin = "BackDeffInterface/ShopPanel/CoinPanel/FreeCoinButton", Messages = "Notifications/Messages", PopUpPath = "PopUp";
@@ -29,8 +29,8 @@ namespace Example
             Assets a = assets;
             GameObject root = ui.gameObject;
             GameObject hud = ui.mainGameInterface.gameObject;
-            PopUpController popUp = root.GetComponent<PopUpController>() ?? root.AddComponent<PopUpController>();
-            AppodealManager ads = root.GetComponent<AppodealManager>() ?? root.AddComponent<AppodealManager>();
+            PopUpController popUp = root.GetComponent<PopUpController>();
+            AppodealManager ads = root.GetComponent<AppodealManager>();
             ButtonClickAnimation click = root.AddComponent<ButtonClickAnimation>();
             click.onClickScale = 0.9f;
             click.toScaleTime = 0.05f;
@@ -44,7 +44,6 @@ namespace Example
             sounds.openTechClip = a.openTechClip;
             sounds.closePageClip = a.closePageClip;
             sounds.dieScreenClip = a.dieScreenClip;
-            root.GetComponent<AudioSource>().playOnAwake = false;
 
             UnityEngine.Events.UnityAction[] shows = { ui.ShowQuestPannel, ui.ShowShopPannel, ui.ShowTechPannel, ui.ShowCraftPannel, ui.ShowInventory };
             for (int i = 0; i < shows.Length; i++)
@@ -164,15 +163,15 @@ namespace Example
         }
 
         /// <summary>
-        /// The shared pop-up (boot.md J24, J25): its panel over every other one, hidden; confirm and cancel
-        /// shown by the opening call. The craft queue, the technologies and the selected item are other
-        /// areas' panels, built before this hook.
+        /// The shared pop-up's widgets (boot.md J24, J25) in the base's hidden panel: confirm and cancel are
+        /// shown by the opening call. The craft queue, the technologies and the selected item are other areas'
+        /// panels, built before this hook.
         /// </summary>
         private void PopUp(InterfaceController ui, PopUpController p)
         {
             Assets a = assets;
-            GameObject panel = Make.Hidden(ui.gameObject, PopUpPath, typeof(RectTransform), typeof(Image));
-            p.popUp = panel.transform;
+            GameObject panel = p.popUp.gameObject;
+            panel.transform.SetAsLastSibling();
             p.popUpSubject = Make.Text(panel, "Subject");
             p.popUpDescription = Make.Text(panel, "Description");
             p.iconImage = Make.Image(panel, "Icon");
@@ -192,16 +191,6 @@ namespace Example
             p.greenSprite = a.popUpGreen;
             p.yellowSprite = a.popUpYellow;
             p.graySprite = a.popUpGray;
-            p.localizationDictionary = a.localizationDictionary;
-            p.playerStatsSO = a.playerStatsSO;
-            p.deleteConfirmSubject = "_popup_delete";
-            p.spendGoldConfirmSubject = "_popup_spend_gold";
-            p.noSpaceSubject = "_popup_no_space";
-            p.energyGetSubject = "_popup_energy";
-            p.techCoinGetSubject = "_popup_tech_coin";
-            p.confirmText = "_popup_confirm";
-            p.cancelText = "_popup_cancel";
-            p.showVideoText = "_popup_video";
             p.craft = ui.GetComponentInChildren<CraftQueueDisplayer>(true);
             p.technologiesDisplay = ui.GetComponentInChildren<TechnologiesDisplay>(true);
             p.selectedItemController = ui.GetComponentInChildren<SelectedItemController>(true);

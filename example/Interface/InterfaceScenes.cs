@@ -8,17 +8,17 @@ namespace Example
     /// </summary>
     public partial class Scenes
     {
-        partial void AddInterfaceBoot(BootScene b)
+        partial void AddInterfaceBoot(BootScene boot)
         {
-            GameObject cam = b.cameraFollower.gameObject;
+            GameObject cam = boot.cameraFollower.gameObject;
             cam.AddComponent<DepthTexture>();
             cam.AddComponent<NoFogCamera>();
             cam.GetComponent<MusicSoundManager>().musicClip = assets.musicTheme;
         }
 
-        partial void AddInterfaceContent(LevelScene l)
+        partial void AddInterfaceContent(LevelScene level)
         {
-            if (l.name == GlobalMap) return;
+            if (level.name == GlobalMap) return;
 
             GameObject sound = Make.At(new GameObject("AmbientSound", typeof(MeshRenderer), typeof(AudioSource), typeof(PointSoundManager)), 5, 0, 10);
             sound.GetComponent<PointSoundManager>().pointSounds = new System.Collections.Generic.List<AudioClip>(assets.ambientSounds);

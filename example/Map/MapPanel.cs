@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,14 +14,12 @@ namespace Example
     public partial class Prefabs
     {
         /// <summary>The islands of the map: scene name, map coordinate (distance = seconds by raft), danger, items found there.</summary>
-        public static readonly (string scene, Vector2 at, int danger, string[] items)[] Islands =
+        private static readonly (string scene, Vector2 at, int danger, string[] items)[] Islands =
         {
             (Scenes.Home, new Vector2(0, 0), 0, new[] { "Wood", "Stone" }),
             (Scenes.Jungle, new Vector2(180, 0), 1, new[] { "Fiber", "Leather" }),
             (Scenes.Volcano, new Vector2(0, 300), 3, new[] { "Iron" }),
         };
-
-        public GameObject mapIcon;
 
         partial void AddMapPanels(InterfaceController ui)
         {
@@ -39,7 +38,7 @@ namespace Example
             map.spriteNormal = EngineHost.CreateSprite("map_danger_none");
 
             // The marker of a trip: a canvas with the time left.
-            mapIcon = EngineHost.CreatePrefab("MapIcon", typeof(RectTransform), typeof(Canvas));
+            GameObject mapIcon = EngineHost.CreatePrefab("MapIcon", typeof(RectTransform), typeof(Canvas));
             Make.Text(mapIcon, "TimeLeft");
             map.mapIconPrefab = mapIcon;
 
@@ -70,13 +69,15 @@ namespace Example
             map.timerGoldText = Make.Text(fast.gameObject, "Time");
             map.costTextInButton = Make.Text(fast.gameObject, "Cost");
             Button close = Make.Button(info, "CloseButton");
+            UnityEventTools.AddBoolPersistentListener(close.onClick, info.SetActive, false);
 
             // The travel timer with the ad that shortens it.
             GameObject timer = Make.Hidden(panel, "TimerTravelPanel", typeof(RectTransform));
             map.timerTravelPanel = timer.transform;
             map.timerTravelText = Make.Text(timer, "Time");
-            Make.Button(timer, "AdButton", (root.GetComponent<AppodealManager>() ?? root.AddComponent<AppodealManager>()).TravelVideo);
+            Make.Button(timer, "AdButton", root.GetComponent<AppodealManager>().TravelVideo);
 
+            Sprite target = EngineHost.CreateSprite("map_marker_target"), current = EngineHost.CreateSprite("map_marker_current");
             GameObject islands = Make.Child(panel, "Islands", typeof(RectTransform));
             GameObject paths = Make.Child(panel, "Paths", typeof(RectTransform));
             map.pathContainer = paths.transform;
@@ -88,8 +89,8 @@ namespace Example
                 manager.coordinateIsland = island.at;
                 manager.travelPanel = info.transform;
                 manager.currentIslandMarker = Make.Hidden(go, "Marker", typeof(Image)).transform;
-                manager.targetIslandSprite = EngineHost.CreateSprite("map_marker_target");
-                manager.currentslandSprite = EngineHost.CreateSprite("map_marker_current");
+                manager.targetIslandSprite = target;
+                manager.currentslandSprite = current;
                 manager.currentIcon = EngineHost.CreateSprite("map_icon_" + island.scene);
                 manager.currentBackground = EngineHost.CreateSprite("map_background_" + island.scene);
                 foreach (string item in island.items) manager.newItemSprites.Add(a.atlases.GetSpriteByName(item));

@@ -9,6 +9,9 @@ namespace UnityEngine.AI
     /// stoppingDistance, and turns to face its motion (updateRotation). velocity is the motion of that
     /// step per second, exactly zero when it did not move (arrived, stopped, no destination, paused time).
     /// The whole world is navigable: isOnNavMesh is true while the agent is enabled and active.
+    /// remainingDistance is the straight distance to the destination; once the agent has arrived (it is
+    /// within stoppingDistance, up to float rounding) it reports at most stoppingDistance, so
+    /// `remainingDistance <= stoppingDistance` holds for an agent that stopped because it arrived.
     /// </summary>
     public sealed class NavMeshAgent : Behaviour
     {
@@ -44,7 +47,19 @@ namespace UnityEngine.AI
         public bool isOnNavMesh => enabledField && owner != null && owner.activeInHierarchy;
         public bool pathPending => false;
         public bool hasPath => hasTarget && remainingDistance > stoppingDistance;
-        public float remainingDistance => hasTarget ? Vector3.Distance(owner.transformComponent.position, target) : 0f;
+        public float remainingDistance
+        {
+            get
+            {
+                if (!hasTarget) return 0f;
+                Vector3 pos = owner.transformComponent.position;
+                float dist = Vector3.Distance(pos, target);
+                return dist - stoppingDistance <= Tolerance(pos, target) ? Math.Min(dist, stoppingDistance) : dist;
+            }
+        }
+
+        /// <summary>Distances within this of the stopping point count as arrived (float steps land a few ulps off).</summary>
+        private static float Tolerance(Vector3 a, Vector3 b) => 1e-4f + 2e-6f * (a.magnitude + b.magnitude);
         public Vector3 nextPosition => owner.transformComponent.position;
 
         public void ResetPath()
@@ -67,7 +82,7 @@ namespace UnityEngine.AI
             Transform t = owner.transformComponent;
             Vector3 pos = t.position, to = target - pos;
             float dist = to.magnitude, room = dist - stoppingDistance;
-            if (room <= 1e-4f) return;
+            if (room <= Tolerance(pos, target)) return;
             float step = Math.Min(speed * dt, room);
             if (step <= 0f) return;
             Vector3 dir = to / dist;

@@ -48,6 +48,21 @@ namespace UnityEngine
         public Object objectReferenceParameter;
     }
 
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    /// <summary>A parameter of the animator controller with its default value (host-described with Animator.AddParameter).</summary>
+    [Serializable]
+    public class AnimatorControllerParameter
+    {
+        public string name;
+        public AnimatorControllerParameterType type;
+        public float defaultFloat;
+        public int defaultInt;
+        public bool defaultBool;
+
+        public int nameHash => Animator.StringToHash(name);
+    }
+
     /// <summary>
     /// A state of the host-described animator graph (what an animator controller asset holds).
     /// With a `parameter` it starts when that bool is true or that trigger is set (the trigger is
@@ -104,8 +119,9 @@ namespace UnityEngine
 
     /// <summary>
     /// Stores parameters by name hash and plays the states added with AddState. It advances once per
-    /// frame after Update and the coroutines, by Time.deltaTime × speed. Disabling it (or its object)
-    /// resets its parameters and state, as Unity does. Events go to every script of the Animator's
+    /// frame after Update and the coroutines, by Time.deltaTime × speed. A parameter reads as its
+    /// controller default (AddParameter) until set, else 0/false. Disabling it (or its object) and Rebind
+    /// reset its parameters to their defaults and its state, as Unity does. Events go to every script of the Animator's
     /// GameObject that has the method (no argument, or one string/float/int/Object/AnimationEvent).
     /// </summary>
     public sealed class Animator : Behaviour
@@ -113,6 +129,7 @@ namespace UnityEngine
         public float speed = 1f;
         public bool applyRootMotion;
         public List<AnimatorState> states = new List<AnimatorState>();
+        [SerializeField] private List<AnimatorControllerParameter> controllerParameters = new List<AnimatorControllerParameter>();
         [NonSerialized] private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         [NonSerialized] private readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         [NonSerialized] private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
@@ -133,6 +150,24 @@ namespace UnityEngine
             return s;
         }
 
+        /// <summary>Host API: declares a parameter with its default value, as the controller asset would (kept by Instantiate).</summary>
+        public void AddParameter(string name, float defaultValue) => AddParameter(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Float, defaultFloat = defaultValue });
+        public void AddParameter(string name, int defaultValue) => AddParameter(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Int, defaultInt = defaultValue });
+        public void AddParameter(string name, bool defaultValue) => AddParameter(new AnimatorControllerParameter { name = name, type = AnimatorControllerParameterType.Bool, defaultBool = defaultValue });
+
+        private void AddParameter(AnimatorControllerParameter p)
+        {
+            controllerParameters.RemoveAll(q => q.name == p.name);
+            controllerParameters.Add(p);
+        }
+
+        public AnimatorControllerParameter[] parameters => controllerParameters.ToArray();
+        public int parameterCount => controllerParameters.Count;
+        public AnimatorControllerParameter GetParameter(int index) => controllerParameters[index];
+
+        private AnimatorControllerParameter Default(int id, AnimatorControllerParameterType type)
+            => controllerParameters.Find(p => p.type == type && p.nameHash == id);
+
         /// <summary>Host API: the playing state, or null.</summary>
         public AnimatorState currentState { get { EnsureStarted(); return current; } }
 
@@ -146,16 +181,16 @@ namespace UnityEngine
 
         public void SetBool(int id, bool value) => bools[id] = value;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-        public bool GetBool(int id) => bools.TryGetValue(id, out bool v) ? v : triggers.Contains(id);
+        public bool GetBool(int id) => bools.TryGetValue(id, out bool v) ? v : triggers.Contains(id) || (Default(id, AnimatorControllerParameterType.Bool)?.defaultBool ?? false);
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public void SetFloat(int id, float value) => floats[id] = value;
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
-        public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : 0f;
+        public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : Default(id, AnimatorControllerParameterType.Float)?.defaultFloat ?? 0f;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetInteger(int id, int value) => ints[id] = value;
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public int GetInteger(int id) => ints.TryGetValue(id, out int v) ? v : 0;
+        public int GetInteger(int id) => ints.TryGetValue(id, out int v) ? v : Default(id, AnimatorControllerParameterType.Int)?.defaultInt ?? 0;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public void SetTrigger(int id) => triggers.Add(id);
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));

@@ -6,7 +6,12 @@ namespace UnityEngine
 {
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
-    /// <summary>Camera.main: the first enabled camera of an active object tagged "MainCamera". Camera.current is null (no rendering).</summary>
+    /// <summary>
+    /// Camera.main: the first enabled camera of an active object tagged "MainCamera". Each frame after
+    /// LateUpdate the enabled cameras of active objects "render" in depth order (nothing is drawn): the
+    /// started, enabled scripts on the camera's object get OnPreRender then OnPostRender, with
+    /// Camera.current that camera in between; outside that Camera.current is null.
+    /// </summary>
     public sealed class Camera : Behaviour
     {
         public int cullingMask = -1;
@@ -16,11 +21,13 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public Color backgroundColor = Color.black;
+        public float depth;
+        internal static Camera rendering;
 
         internal override void OnAttached() => Engine.Cameras.Add(this);
 
         public static Camera main => Engine.Cameras.FirstOrDefault(c => !c.destroyed && c.enabledField && c.owner.IsLive && c.owner.activeInHierarchy && c.owner.CompareTag("MainCamera"));
-        public static Camera current => null;
+        public static Camera current => rendering;
         public static Camera[] allCameras => Engine.Cameras.Where(c => !c.destroyed && c.enabledField && c.owner.IsLive && c.owner.activeInHierarchy).ToArray();
 
         public int pixelWidth => Screen.width;

@@ -20,7 +20,8 @@ namespace UnityEngine
     ///  6. Start again (scripts enabled during FixedUpdate), then Update;
     ///  7. coroutines (yield null, WaitForSeconds, async operations, WWW, nested coroutines);
     ///  8. NavMeshAgents move, then Animators advance (states, events, behaviours);
-    ///  9. EngineHost.Updating (plug-ins), LateUpdate, coroutines waiting on WaitForEndOfFrame;
+    ///  9. EngineHost.Updating (plug-ins), LateUpdate, cameras "render" (OnPreRender/OnPostRender, see Camera),
+    ///     coroutines waiting on WaitForEndOfFrame;
     /// 10. due Destroy calls run (OnDisable, then OnDestroy).
     /// </summary>
     internal static class Engine
@@ -344,6 +345,7 @@ namespace UnityEngine
             foreach (SceneData s in Scenes) s.loaded = false;
             Scenes.Clear(); SceneBuilders.Clear(); ActiveScene = null; BuildingScene = null;
             Coroutines.Clear();
+            Camera.rendering = null;
             inFrame = false;
         }
 
@@ -412,11 +414,35 @@ namespace UnityEngine
                 EngineHost.RaiseUpdating();
                 foreach (MonoBehaviour mb in Behaviours.ToArray())
                     if (mb.magic.LateUpdate != null && mb.started && mb.enableCalled && !mb.destroyed) Call(mb.magic.LateUpdate, mb);
+                RenderCameras();
                 Coroutines.Resume(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
                 Compact();
             }
             finally { inFrame = false; }
+        }
+
+        /// <summary>Each enabled camera of an active object, by depth: OnPreRender, then OnPostRender, to the scripts on its object.</summary>
+        private static void RenderCameras()
+        {
+            foreach (Camera cam in Cameras.Where(c => !c.destroyed && c.enableCalled).OrderBy(c => c.depth).ToArray())
+            {
+                if (cam.destroyed || !cam.enableCalled || !cam.owner.IsLive || !cam.owner.activeInHierarchy) continue;
+                Camera.rendering = cam;
+                try
+                {
+                    SendRender(cam, true);
+                    SendRender(cam, false);
+                }
+                finally { Camera.rendering = null; }
+            }
+        }
+
+        private static void SendRender(Camera cam, bool pre)
+        {
+            foreach (Component c in cam.owner.components.ToArray())
+                if (c is MonoBehaviour mb && mb.started && mb.enableCalled && !mb.destroyed)
+                    Call(pre ? mb.magic.OnPreRender : mb.magic.OnPostRender, mb);
         }
 
         private static void FixedSteps()

@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly ConcurrentDictionary<Type, Magic> cache = new ConcurrentDictionary<Type, Magic>();
 
         public readonly Action<object> Awake, OnEnable, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
+        public readonly Action<object> OnPreRender, OnPostRender;
         public readonly Func<object, object> Start;   // returns an IEnumerator when Start is a coroutine
         public readonly Action<object, bool> OnApplicationPause, OnApplicationFocus;
         public readonly Action<object, Collider> OnTriggerEnter, OnTriggerExit, OnTriggerStay;
@@ -34,6 +35,8 @@ namespace UnityEngine
             OnDisable = Find0(type, "OnDisable");
             OnDestroy = Find0(type, "OnDestroy");
             OnApplicationQuit = Find0(type, "OnApplicationQuit");
+            OnPreRender = Find0(type, "OnPreRender");
+            OnPostRender = Find0(type, "OnPostRender");
             OnApplicationPause = Find1<bool>(type, "OnApplicationPause");
             OnApplicationFocus = Find1<bool>(type, "OnApplicationFocus");
             OnTriggerEnter = Find1<Collider>(type, "OnTriggerEnter");

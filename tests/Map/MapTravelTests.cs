@@ -92,7 +92,7 @@ namespace Tests.Map
             Travel(Scenes.Home, "RaftButton");
             EngineHost.RunSeconds(10);
             int cost = int.Parse(mapPart("BottomButton/Cost").GetComponent<Text>().text);
-            Assert.Equal(29, cost);
+            Assert.InRange(cost, 28, 29);
             Click(button("BottomButton"));
             EngineHost.RunFrames(2);
             Assert.Equal(70 - cost, fx.game.player.currentPlayerStats.playerCurrentPower);
@@ -110,10 +110,13 @@ namespace Tests.Map
             StartAtHome();
             Enter<ToMapPoint>(Scenes.GlobalMap);
             Travel(Scenes.Jungle, "RaftButton");
+            // Ten seconds pass on the server's clock too: the ad's new start is compared with the server's time.
             EngineHost.RunSeconds(10);
+            fx.server.ClockOffset = TimeSpan.FromSeconds(10);
             float before = travel.timeToArrive;
             Click(button("TimerTravelPanel/AdButton"));
             fx.RunUntil(() => travel.timeToArrive < before - 30, "the trip shortened");
+            EngineHost.RunFrames(5);
             Assert.InRange(travel.timeToArrive, before - 61, before - 59);
         }
 

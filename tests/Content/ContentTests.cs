@@ -2,7 +2,7 @@ using System.Linq;
 using Tests.Boot;
 using Xunit;
 
-namespace Tests.Server
+namespace Tests.Content
 {
     public class ContentTests
     {
