@@ -281,7 +281,8 @@ public class AllRewardsDisplayer : MonoBehaviour
         // Rebuilds the layout so positions are current before the winner is read by x position.
         LayoutRebuilder.ForceRebuildLayoutImmediate(rouletteItemsContainer as RectTransform);
         // Grant is done before the highlight, so the item is given even if the animation is
-        // interrupted.
+        // interrupted; the roulette has stopped, so closing the panel now gives nothing more.
+        isSpinning = false;
         GetReward();
         HighlightWinningItem();
     }
@@ -322,6 +323,10 @@ public class AllRewardsDisplayer : MonoBehaviour
         isSpinning = false;
         SetButtonsInteraction();
         spinCoroutine = null;
+
+        // Another crate of the same kind can be opened at once, or after an ad.
+        if (selectedReward != null && selectedReward.Reward.count > 0)
+            ActivateTwoButtons();
     }
 
     public void ClearSpininigLine()
@@ -374,15 +379,14 @@ public class AllRewardsDisplayer : MonoBehaviour
 
     public void OnDisable()
     {
-        isSpinning = false;
-
         // A spin interrupted by disabling still grants its reward, so the already removed crate is
         // not lost.
-        if (spinCoroutine != null)
+        if (isSpinning)
         {
             GetReward();
         }
 
+        isSpinning = false;
         spinCoroutine = null;
     }
 }

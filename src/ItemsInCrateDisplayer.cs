@@ -42,8 +42,7 @@ public class ItemsInCrateDisplayer : MonoBehaviour
     public void DisplayCrateItems(RewardContainter rew)
     {
         crateNameText.text = localization.GetLocalizedValueName(rew.name, "not localized");
-        // Name and description both use the crate name as the key.
-        crateDescriptionText.text = localization.GetLocalizedValueName(rew.name, "not localized");
+        crateDescriptionText.text = localization.GetLocalizedValueDescription(rew.name, "not localized");
 
         for (int i = 0; i < itemsTextsContainer.childCount; i++)
         {

@@ -371,9 +371,14 @@ public class PlotController : MonoBehaviour
             var data = JsonUtility.FromJson<AllQuestControllersData>(questData).plotQuest;
 
             // A save with no plot controller data is handled like a new player: intro dialog and
-            // first quest.
-            if (data.questControllerData == null)
+            // first quest. The saver writes questID 999 and no data once the story is finished.
+            if (string.IsNullOrEmpty(data.questControllerData))
             {
+                if (data.questID == 999)
+                {
+                    currentQuest.ClearQuest();
+                    return;
+                }
                 var dialog = dialogs.beginQuestDialogs.FirstOrDefault(dial => dial.id == -1);
                 ShowDialog(dialog);
 

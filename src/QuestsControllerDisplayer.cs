@@ -63,6 +63,8 @@ public class QuestsControllerDisplayer : MonoBehaviour
         {
             yield return new WaitForSeconds(0.1f);
         }
+        // One frame more, so that PlotController.Start has loaded the plot quest the row binds to.
+        yield return null;
 
         // The plot controller is taken from the same object as the player quests, so both must sit
         // on one GameObject.
@@ -206,7 +208,9 @@ public class QuestsControllerDisplayer : MonoBehaviour
             displayers[i].DisplayQuest();
         }
         starQuestDisplayer.DisplayQuest();
-        plotQuestDisplayer.DisplayQuest();
+        // The plot row is gone once the story has no quest.
+        if (plotQuestDisplayer != null)
+            plotQuestDisplayer.DisplayQuest();
     }
 
     public void GetReward(object sender, EventArgs args)

@@ -81,7 +81,8 @@ namespace Tests.Interface
             Assert.True(game.ui.transform.Find(Prefabs.ShopCoins).gameObject.activeSelf);
             Assert.False(game.ui.transform.Find(Prefabs.ShopItems).gameObject.activeSelf);
             Click(game, Prefabs.ShopItemsTab);
-            Click(game, "CloseButton".Insert(0, "BackDeffInterface/"));
+            Assert.True(game.ui.transform.Find(Prefabs.ShopItems).gameObject.activeSelf);
+            Click(game, "BackDeffInterface/CloseButton");
             Click(game, Prefabs.HudGold);
             Assert.True(game.ui.transform.Find(Prefabs.ShopCoins).gameObject.activeInHierarchy);
 

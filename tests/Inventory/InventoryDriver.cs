@@ -10,26 +10,30 @@ using UnityEngine.UI;
 namespace Tests.InventoryArea
 {
     /// <summary>
-    /// A spawned player at home and what the EventSystem and the player's hand do: clicks, presses and
-    /// drags on the views, the collect button; the notices the game raises are recorded.
+    /// A spawned player and what the EventSystem and the player do: clicks, presses and drags on the
+    /// views, the collect button. The notices the game raises are recorded.
     /// </summary>
-    public sealed class InventoryDriver
+    public sealed class InventoryDriver : System.IDisposable
     {
         public readonly GameFixture f;
+        public readonly List<(NotificationType type, string text, int count)> notices = new List<(NotificationType, string, int)>();
         public Game game => f.game;
         public global::Inventory inventory => game.player.playerInventory;
         public InterfaceController ui => game.ui;
-        public readonly List<(NotificationType type, string text, int count)> notices = new List<(NotificationType, string, int)>();
+        public PlayerStats stats => game.player.currentPlayerStats;
+        public Transform model => game.player.manModel.transform;
 
-        /// <summary>A new account made through the intro and the character creation, or (create false) the game the fixture runs.</summary>
-        public InventoryDriver(GameFixture fixture, bool create = true)
+        /// <summary>A new account (the intro and the character creation) given the items, or (create false) the game the fixture runs.</summary>
+        public InventoryDriver(GameFixture fixture = null, bool create = true, params (string item, int count)[] items)
         {
-            f = fixture;
+            f = fixture ?? new GameFixture();
             if (create) f.CreateAccount("Ann", man: true);
             Listen();
+            foreach (var (item, count) in items) Grant(item, count);
         }
 
-        /// <summary>Restarts the game on this device and waits for the spawn.</summary>
+        public void Dispose() => f.Dispose();
+
         public void Restart()
         {
             f.SaveByPause();
@@ -40,41 +44,30 @@ namespace Tests.InventoryArea
 
         private void Listen()
         {
-            NotificationEventListener listener = null;
+            NotificationEventListener probe = null;
             EngineHost.Build(() =>
             {
-                GameObject probe = new GameObject("NoticeProbe", typeof(NotificationSystem), typeof(NotificationEventListener));
-                listener = probe.GetComponent<NotificationEventListener>();
-                listener.Event = game.assets.notificationEvent;
+                probe = new GameObject("NoticeProbe", typeof(NotificationSystem), typeof(NotificationEventListener)).GetComponent<NotificationEventListener>();
+                probe.Event = game.assets.notificationEvent;
             });
-            NotificationSystem system = listener.GetComponent<NotificationSystem>();
-            listener.Response.AddListener(() => notices.Add((system.notificationType, system.text, system.count)));
+            NotificationSystem s = probe.GetComponent<NotificationSystem>();
+            probe.Response.AddListener(() => notices.Add((s.notificationType, s.text, s.count)));
         }
 
-        public BaseItemInfo Item(string name) => game.assets.itemsStorage.Items.First(i => i.Name == name);
-
         public void Grant(string name, int count) => game.gameManager.GetComponent<ShoppingManager>().AddReward(name, true, count);
-
         public InventorySlot Slot(string name) => inventory.inventorySlots.FirstOrDefault(s => s.ItemName == name);
-
         public int Count(string name) => inventory.inventorySlots.Where(s => s.ItemName == name).Sum(s => s.CurrentCount);
+        public Transform Hud(string path) => ui.mainGameInterface.Find(path);
+        public List<BaseInventoryItemView> Views => ui.inventory.GetComponent<InventoryDisplayer>().items;
+        public BaseInventoryItemView View(string item) => Views.First(v => v.itemSlot.ItemName == item);
+        public EquipmnetItemView Equip(InventorySlotType type) => ui.equipment.GetComponent<EquipmentDisplayer>().itemsView.First(v => v.itemSlot.SlotType == type);
+        public static void Click(Component button) => GameFixture.Click(button.GetComponent<Button>());
+        public void OpenInventory() => Click(Hud("InventoryButton"));
 
-        public static void Click(Button button) => GameFixture.Click(button);
-
-        public void OpenInventory() => Click(Button(ui.mainGameInterface, "InventoryButton"));
-
-        public static Button Button(Transform parent, string name) => parent.Find(name).GetComponent<Button>();
-
-        public List<BaseInventoryItemView> InventoryViews => ui.inventory.GetComponent<InventoryDisplayer>().items;
-
-        public BaseInventoryItemView View(string name) => InventoryViews.First(v => v.itemSlot.ItemName == name);
-
-        public EquipmnetItemView EquipmentView(InventorySlotType type) => ui.equipment.GetComponent<EquipmentDisplayer>().itemsView.First(v => v.itemSlot.SlotType == type);
-
-        /// <summary>A drag of one view's icon onto another view, as the EventSystem sends it.</summary>
+        /// <summary>A drag of one view's icon onto another view.</summary>
         public static void Drag(BaseInventoryItemView from, BaseInventoryItemView to)
         {
-            var e = new PointerEventData(EventSystem.current) { pointerDrag = from.draggableObject.gameObject, position = new Vector2(10, 10) };
+            var e = new PointerEventData(EventSystem.current) { pointerDrag = from.draggableObject.gameObject };
             from.draggableObject.OnBeginDrag(e);
             from.draggableObject.OnDrag(e);
             to.GetComponent<DropZone>().OnPointerEnter(e);
@@ -88,17 +81,17 @@ namespace Tests.InventoryArea
             else view.GetComponent<EventTrigger>().OnPointerUp(e);
         }
 
-        /// <summary>Puts the player beside a scene object (as walking there would) and lets the detector find it.</summary>
+        /// <summary>The player stands beside a scene object; the detector finds it.</summary>
         public void StandBeside(Component target)
         {
-            game.player.GetComponent<NavMeshAgent>().Warp(target.transform.position + new Vector3(1, 0, 0));
+            game.player.GetComponent<NavMeshAgent>().Warp(target.transform.position + Vector3.right);
             EngineHost.RunFrames(10);
         }
 
-        /// <summary>The collect button, then frames until the player is back to walking with the press used up.</summary>
+        /// <summary>The collect button, then frames until the press is used up.</summary>
         public void Collect()
         {
-            Click(Button(ui.mainGameInterface, "CollectButton"));
+            Click(Hud("CollectButton"));
             f.RunUntil(() => !game.assets.collectButtonPressed.value, "the end of the collect");
         }
     }
