@@ -66,8 +66,12 @@ namespace Example
             enemy.name = kind.type.ToString();
             enemy.GetComponent<EnemyStateController>().enemyManager = waypoints;
 
-            GameObject box = Make.At(new GameObject(kind.type + "Loot", typeof(BoxCollider), typeof(DropContainer)), x, y, z);
+            GameObject box = Make.At(new GameObject(kind.type + "Loot", typeof(BoxCollider), typeof(CollectableGameObject), typeof(DropContainer)), x, y, z);
             box.layer = LayerMask.NameToLayer("Resource");
+            CollectableGameObject collectable = box.GetComponent<CollectableGameObject>();
+            collectable.requireInstrumentType = InstrumentType.Hand;
+            collectable.canvasScaler = 1;
+            collectable.notificationEvent = assets.notificationEvent;
             DropContainer drop = box.GetComponent<DropContainer>();
             drop.itemsStorage = assets.itemsStorage;
             drop.lootItems = new List<LootItem> { new LootItem { itemID = lootID, count = lootCount } };

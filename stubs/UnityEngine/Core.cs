@@ -160,12 +160,16 @@ namespace UnityEngine
         public static string systemCopyBuffer { get; set; } = "";
     }
 
-    /// <summary>A string store kept as JSON in EngineHost.DataPath/PlayerPrefs.json; Save (and quit) write it.</summary>
+    /// <summary>
+    /// A string store kept as JSON in EngineHost.DataPath/PlayerPrefs.json, read at first use and at
+    /// EngineHost.Reset; Save (and quit) write it back to the file it was read from.
+    /// </summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, string> store;
 
         private static string FilePath => Path.Combine(EngineHost.DataPath, "PlayerPrefs.json");
+        private static string loadedFrom;   // Save writes where the store was read from (a new DataPath applies at the next Load)
 
         private static Dictionary<string, string> Store
         {
@@ -179,6 +183,7 @@ namespace UnityEngine
         internal static void Load()
         {
             store = new Dictionary<string, string>();
+            loadedFrom = FilePath;
             try
             {
                 if (File.Exists(FilePath))
@@ -196,8 +201,9 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Directory.CreateDirectory(EngineHost.DataPath);
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Store, Formatting.Indented));
+            Dictionary<string, string> data = Store;
+            Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+            File.WriteAllText(loadedFrom, JsonConvert.SerializeObject(data, Formatting.Indented));
         }
     }
 

@@ -37,6 +37,8 @@ namespace UnityEngine
         private static readonly List<object> deferred = new List<object>();
         private static int deferDepth;
         private static bool dirty, inFrame;
+        /// <summary>True while EngineHost.Reset stops the old world (its web requests are not sent).</summary>
+        internal static bool TearingDown;
 
         // ---- scenes (SceneManager and EngineHost work on these) ----
         internal static readonly List<SceneData> Scenes = new List<SceneData>();

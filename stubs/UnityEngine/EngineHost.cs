@@ -41,14 +41,25 @@ namespace UnityEngine
         public static event Action Resetting;
 
         /// <summary>
-        /// A fresh world: every object (prefabs too) becomes destroyed without callbacks, scenes and
-        /// their registrations, coroutines, pending destroys, web requests and scene loads are dropped;
+        /// A fresh world. First the old one stops as play mode does in the Unity editor: every loaded
+        /// scene is unloaded, so each live script gets OnDisable then OnDestroy (an exception is logged
+        /// and ignored; no OnApplicationQuit; web requests sent by those callbacks never go out; a
+        /// PlayerPrefs.Save there writes the file the prefs were loaded from, not a new DataPath). Then
+        /// every remaining object (prefabs too) becomes destroyed without callbacks; scenes and their
+        /// registrations, coroutines, pending destroys, web requests and scene loads are dropped;
         /// time is 0 with timeScale 1; Random is reseeded; Screen, RenderSettings, AudioListener,
         /// GUIUtility, Social and Application return to their defaults; PlayerPrefs are reloaded from
         /// DataPath; the log is cleared. ScriptableObjects are not tracked and stay as they are.
         /// </summary>
         public static void Reset()
         {
+            Engine.TearingDown = true;
+            try
+            {
+                foreach (SceneData s in Engine.Scenes.ToArray())
+                    if (s.loaded) Engine.Guard(() => Engine.UnloadScene(s));
+            }
+            finally { Engine.TearingDown = false; }
             Engine.Clear();
             SceneManager.Clear();
             Networking.WebRequests.Clear();

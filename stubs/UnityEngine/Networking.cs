@@ -131,6 +131,7 @@ namespace UnityEngine.Networking
             byte[] body = uploadHandler?.payload;
             string contentType = GetRequestHeader("Content-Type") ?? uploadHandler?.contentType;
             var extra = headers.Where(h => !h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)).ToArray();
+            if (Engine.TearingDown) return operation;   // a world being reset sends nothing; the request never finishes
             task = Task.Run(() => WebRequests.Send(m, u, body, contentType, extra));
             WebRequests.Track(this);
             return operation;

@@ -62,25 +62,28 @@ namespace Tests.InventoryArea
         }
 
         [Fact]
-        public void Job15_TheHudFoodSlotFeedsHealsAndUsesOneItem()
+        public void Job15_TheHudFoodSlotFeedsWatersHealsAndUsesOneItem()
         {
-            using var d = new InventoryDriver(items: new[] { ("Cooked_Fish", 2) });
-            d.OpenInventory();
-            Drag(d.View("Cooked_Fish"), d.Equip(Slot.Food));
-            Click(d.ui.closeButton);
+            using var d = new InventoryDriver(items: new[] { ("Coconut", 1), ("Cooked_Fish", 2) });
             PlayerStatsSO so = d.game.assets.playerStatsSO;
             so.ChangeSatiety(50);
+            so.ChangeThirst(50);
             so.ChangePower(50);
             so.TakeDamage(50, "test", true);
             PlayerStats s = d.stats;
-            var before = (s.playerCurrentSatiety, s.playerCurrentThirst, s.playerCurrentHP, s.playerCurrentPower);
-
-            Click(d.Hud("FoodSlot"));
-            Assert.Equal((before.playerCurrentSatiety + 30, before.playerCurrentThirst, before.playerCurrentHP + 10, before.playerCurrentPower + 5),
-                (s.playerCurrentSatiety, s.playerCurrentThirst, s.playerCurrentHP, s.playerCurrentPower));
-            Assert.Equal("1", d.Hud("FoodSlot/Count").GetComponent<Text>().text);
-            Click(d.Hud("FoodSlot"));
+            void Eat(string food)
+            {
+                d.OpenInventory();
+                Drag(d.View(food), d.Equip(Slot.Food));
+                Click(d.ui.closeButton);
+                Click(d.Hud("FoodSlot"));
+            }
+            Eat("Coconut");   // satiety 10, thirst 20
+            Assert.Equal((60, 70, 50, 50), (s.playerCurrentSatiety, s.playerCurrentThirst, s.playerCurrentHP, s.playerCurrentPower));
             Assert.True(d.Equip(Slot.Food).itemSlot.IsEmpty && d.Hud("FoodSlot/Default").gameObject.activeSelf);
+            Eat("Cooked_Fish");   // satiety 30, health 10, power 5
+            Assert.Equal((90, 70, 60, 55), (s.playerCurrentSatiety, s.playerCurrentThirst, s.playerCurrentHP, s.playerCurrentPower));
+            Assert.Equal("1", d.Hud("FoodSlot/Count").GetComponent<Text>().text);
         }
 
         [Fact]
