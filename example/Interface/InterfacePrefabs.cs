@@ -7,10 +7,11 @@ namespace Example
 {
     /// <summary>
     /// The interface area's parts of the UI prefab (issue 12, jobs 31-35): the top tabs' Show* calls,
-    /// the HUD's settings, shop and gold buttons, the settings panel, the shop panel, the notifications
-    /// and the craft badge, the pop-up, the ad manager, the interface sounds, the FPS counter and the
-    /// buttons' click animation. PopUpController and AppodealManager sit on the UI root (their code
-    /// finds InterfaceController and each other there); other areas wire their buttons to them.
+    /// the HUD's settings, shop and gold buttons, the settings panel, the shop panel with the free-coin
+    /// ad, the notifications and the craft badge, the pop-up's widgets, the interface sounds, the FPS
+    /// counter and the buttons' click animation. PopUpController and AppodealManager are the base's, on
+    /// the UI root (their code finds InterfaceController and each other there); other areas wire their
+    /// ad and pop-up buttons to them.
     /// </summary>
     public partial class Prefabs
     {
@@ -57,7 +58,6 @@ namespace Example
             Notifications(root);
             CraftBadge(hud);
             PopUp(ui, popUp);
-            ads.rewardsDisplayer = root.GetComponentInChildren<AllRewardsDisplayer>(true);
 
             Text fps = Make.Text(root, "FPS");
             fps.gameObject.AddComponent<FPSDisplay>().fpsText = fps;

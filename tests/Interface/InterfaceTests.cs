@@ -2,6 +2,7 @@ using System.Linq;
 using Example;
 using Tests.Boot;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -11,10 +12,12 @@ namespace Tests.Interface
     /// <summary>Jobs 31-35 of JOBS.md (issue 12), each from its start, through the example's builders against the server stand-in.</summary>
     public class InterfaceTests
     {
-        private static GameFixture Spawned(out Game game)
+        private static GameFixture Spawned(out Game game, int crates = 0)
         {
             var f = new GameFixture();
             f.SeedPlayer("Bob");
+            if (crates > 0)
+                f.server.Put("player-rewards", f.deviceId, "{\"googleID\":\"" + f.deviceId + "\",\"allChestDatas\":[{\"count\":" + crates + ",\"chestID\":1}]}");
             game = f.Start();
             f.RunUntilSpawned();
             return f;
@@ -23,6 +26,10 @@ namespace Tests.Interface
         private static T Part<T>(Game game, string path) => game.ui.transform.Find(path).GetComponent<T>();
 
         private static void Click(Game game, string path) => GameFixture.Click(Part<Button>(game, path));
+
+        private static bool Shown(Game game, string path) => game.ui.transform.Find(path).gameObject.activeSelf;
+
+        private static void NoErrors() => Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Error:"));
 
         [Fact]
         public void Job31_SettingsRenameSwitchSoundMusicAndLanguageCopyTheIdAndKeepThemAcrossStarts()
@@ -64,8 +71,8 @@ namespace Tests.Interface
             Assert.False(game.boot.cameraFollower.GetComponent<MusicSoundManager>().isPlay);
             Assert.False(game.boot.cameraFollower.GetComponent<AudioSource>().isPlaying);
             Assert.Equal(Languages.Russian, game.assets.localizationDictionary.language);
+            NoErrors();
         }
-    
 
         [Fact]
         public void Job32_TheShopAndItsGoldTabShowTheCatalogIsOnSaleAndAPurchaseIsAnsweredUnpaid()
@@ -76,12 +83,12 @@ namespace Tests.Interface
             Click(game, Prefabs.HudShop);
             Assert.True(game.ui.shopPanel.gameObject.activeInHierarchy);
             Assert.True(Part<SelectedButton>(game, "BackDeffInterface/TopButtons/ShopTab").highlight.activeSelf);
-            Assert.True(game.ui.transform.Find(Prefabs.ShopItems).gameObject.activeSelf);
+            Assert.True(Shown(game, Prefabs.ShopItems));
             Click(game, Prefabs.ShopGoldTab);
-            Assert.True(game.ui.transform.Find(Prefabs.ShopCoins).gameObject.activeSelf);
-            Assert.False(game.ui.transform.Find(Prefabs.ShopItems).gameObject.activeSelf);
+            Assert.True(Shown(game, Prefabs.ShopCoins));
+            Assert.False(Shown(game, Prefabs.ShopItems));
             Click(game, Prefabs.ShopItemsTab);
-            Assert.True(game.ui.transform.Find(Prefabs.ShopItems).gameObject.activeSelf);
+            Assert.True(Shown(game, Prefabs.ShopItems));
             Click(game, "BackDeffInterface/CloseButton");
             Click(game, Prefabs.HudGold);
             Assert.True(game.ui.transform.Find(Prefabs.ShopCoins).gameObject.activeInHierarchy);
@@ -91,25 +98,26 @@ namespace Tests.Interface
             StandInStore.ApproveNextPurchase();
             Click(game, Prefabs.ShopCoins + "/Buy_gold_100");
             Assert.Equal(177, game.player.currentPlayerStats.goldCoin);
+            NoErrors();
         }
-    
 
         [Fact]
         public void Job33_EachRewardedAdGivesItsRewardOnce()
         {
-            using GameFixture f = Spawned(out Game game);
+            using GameFixture f = Spawned(out Game game, crates: 1);
             PlayerManager pm = game.player;
             AppodealManager ads = game.ui.GetComponent<AppodealManager>();
 
             Click(game, Prefabs.HudGold);
             Click(game, Prefabs.FreeCoin);
             Assert.Equal(78, pm.currentPlayerStats.goldCoin);
+            Click(game, "BackDeffInterface/CloseButton");
 
             pm.ChangePlayerPower(40);
-            game.ui.GetComponent<PopUpController>().AddEnergy();
+            Click(game, "MainGameInterface/AddEnergyButton");
             Click(game, Prefabs.PopUpPath + "/CancelButton");
             Assert.Equal(85, pm.currentPlayerStats.playerCurrentPower);
-            Assert.False(game.ui.transform.Find(Prefabs.PopUpPath).gameObject.activeSelf);
+            Assert.False(Shown(game, Prefabs.PopUpPath));
 
             CraftQueueController craft = pm.GetComponent<CraftQueueController>();
             craft.AddToCraft(game.assets.itemsStorage.Items.First(i => i.Name == "Rope").Id, 100, 1);
@@ -124,9 +132,17 @@ namespace Tests.Interface
             f.RunUntil(() => tech.timeToBuild < 560, "the build shortened");
             Assert.InRange(tech.timeToBuild, 530, 545);
 
+            Click(game, Prefabs.CratesButtonPath);
+            Transform crate = game.ui.transform.Find(Prefabs.CratesPanelPath + "/Crates/Crate0");
+            ExecuteEvents.Execute(crate.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            int items = pm.playerInventory.inventorySlots.Sum(s => s.CurrentCount);
+            ads.LootBoxVideo();
+            f.RunUntil(() => pm.playerInventory.inventorySlots.Sum(s => s.CurrentCount) > items, "the crate's item");
+            Assert.Equal(0, pm.GetComponent<PlayerRewards>().rewards.Sum(r => r.count));
+            Click(game, "BackDeffInterface/CloseButton");
+
             game.assets.playerStatsSO.TakeDamage(1000, "Satiety");
-            Assert.True(game.ui.deathScreen.gameObject.activeSelf);
-            ads.DieVideo();
+            Click(game, "BackDeffInterface/DeathScreen/WatchAdButton");
             f.RunUntil(() => game.player != null && game.player != pm && game.spawned, "the reborn player");
             Assert.Equal(Scenes.Home, game.currentScene);
             Assert.Equal(game.player.currentPlayerStats.playerMaximumHP / 2, game.player.currentPlayerStats.playerCurrentHP);
@@ -141,9 +157,9 @@ namespace Tests.Interface
             game.ui.GetComponent<AppodealManager>().TravelVideo();
             f.RunUntil(() => travel.timeToArrive < 560, "the trip shortened");
             Assert.InRange(travel.timeToArrive, 530, 545);
-            Assert.Equal(6, AppodealAds.Unity.Api.Appodeal.ShownCount);
+            Assert.Equal(7, AppodealAds.Unity.Api.Appodeal.ShownCount);
+            NoErrors();
         }
-    
 
         [Fact]
         public void Job34_NotificationsQueueTheirToastsInTurnAndTheBadgeCountsReadyItems()
@@ -170,8 +186,8 @@ namespace Tests.Interface
             game.gameManager.GetComponent<ShoppingManager>().AddCraft("Stone_Axe", false, 1);
             Assert.True(badge.activeSelf);
             Assert.Equal("2", badge.GetComponentInChildren<Text>().text);
+            NoErrors();
         }
-    
 
         [Fact]
         public void Job35_EachTabShowsItsPanelsAndTheNoSpacePopUpClosesOnConfirm()
@@ -202,6 +218,7 @@ namespace Tests.Interface
 
             Assert.EndsWith("fps", ui.transform.Find("FPS").GetComponent<Text>().text);
             Assert.Equal(DepthTextureMode.Depth, game.boot.cameraFollower.GetComponent<Camera>().depthTextureMode);
+            NoErrors();
         }
     }
 }
