@@ -7,7 +7,7 @@ using Xunit;
 public class ItemsStorageTests
 {
     [Fact]
-    public void ServerItemsAreRebuiltAsTheirClassesAndSaveDataWritesThemBack()
+    public async System.Threading.Tasks.Task ServerItemsAreRebuiltAsTheirClassesAndSaveDataWritesThemBack()
     {
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "rules-" + Path.GetRandomFileName());
         EngineHost.Reset();
@@ -16,7 +16,7 @@ public class ItemsStorageTests
         using (var http = new HttpClient())
         {
             server.Start();
-            json = http.GetStringAsync(server.Url + "item").Result;
+            json = await http.GetStringAsync(server.Url + "item");
         }
         var storage = ScriptableObject.CreateInstance<ItemsStorage>();
 
