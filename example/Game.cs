@@ -10,7 +10,6 @@ namespace Example
     /// </summary>
     public class Game
     {
-        public readonly string serverUrl;
         public readonly Assets assets;
         public readonly Prefabs prefabs;
         public readonly Scenes scenes;
@@ -20,7 +19,6 @@ namespace Example
 
         private Game(string serverUrl)
         {
-            this.serverUrl = serverUrl;
             assets = new Assets();
             prefabs = new Prefabs(assets);
             scenes = new Scenes(assets, prefabs);

@@ -37,14 +37,12 @@ public class BuildingManager : MonoBehaviour
 
     public void SpawnBuildings()
     {
-        if (playerTechnologies == null)
-            return;
-        if (scenesManager != null && SceneManager.GetActiveScene().name != scenesManager.homeScene)
+        if (SceneManager.GetActiveScene().name != scenesManager.homeScene)
             return;
 
         foreach (BuildingPlace place in buildings)
         {
-            if (place == null || place.prefab == null || !playerTechnologies.DoYouHaveThisBuilding(place.technologyId))
+            if (!playerTechnologies.DoYouHaveThisBuilding(place.technologyId))
                 continue;
 
             GameObject building;

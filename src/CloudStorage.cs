@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -17,17 +16,9 @@ public class CloudStorage : ScriptableObject
     /// </summary>
     public void LoadFromPrefs()
     {
-        string json = PlayerPrefs.GetString(saveKey, string.Empty);
-        if (json == string.Empty)
-            return;
-
-        CloudItemsData data = JsonUtility.FromJson<CloudItemsData>(json);
-        if (data == null)
-            return;
-
-        cloudItems = data;
-        if (cloudItems.cloudItems == null)
-            cloudItems.cloudItems = new List<CloudItem>();
+        CloudItemsData data = JsonUtility.FromJson<CloudItemsData>(PlayerPrefs.GetString(saveKey, string.Empty));
+        if (data != null)
+            cloudItems = data;
     }
 
     /// <summary>
@@ -35,9 +26,6 @@ public class CloudStorage : ScriptableObject
     /// </summary>
     public void Add(string itemName, int count)
     {
-        if (count <= 0)
-            return;
-
         CloudItem item = cloudItems.cloudItems.Find(someItem => someItem.imageName == itemName);
         if (item != null)
             item.count += count;

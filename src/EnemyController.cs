@@ -2,32 +2,22 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Spawn point of one enemy, on a parent of the enemy. When its enemy dies it is hidden, and with
-/// an enemyPrefab a fresh enemy is created under this object respawnTime seconds later.
+/// Spawn point of one enemy, on a parent of the enemy. When its enemy dies a fresh enemy is created
+/// under this object respawnTime seconds later.
 /// </summary>
 public class EnemyController : MonoBehaviour
 {
     public GameObject enemyPrefab;
     public float respawnTime = 60f;
 
-    [HideInInspector] public bool enemyHidden;
-
-    private Coroutine respawnCoroutine;
-
     public void HideEnemy()
     {
-        enemyHidden = true;
-        if (enemyPrefab != null && respawnCoroutine == null)
-        {
-            respawnCoroutine = StartCoroutine(Respawn());
-        }
+        StartCoroutine(Respawn());
     }
 
     private IEnumerator Respawn()
     {
         yield return new WaitForSeconds(respawnTime);
         Instantiate(enemyPrefab, transform.position, transform.rotation, transform);
-        enemyHidden = false;
-        respawnCoroutine = null;
     }
 }

@@ -35,15 +35,9 @@ public class EnemyDetector : MonoBehaviour
     {
         delay = requestFrequency;
 
-        if (enemyCanvasPrefab != null)
-        {
-            canvasTransform = Instantiate(enemyCanvasPrefab).transform;
-            canvas = canvasTransform.GetComponent<EnemyCanvasDisplayer>();
-            if (canvasDisplayer != null)
-            {
-                canvasDisplayer.transform = canvasTransform;
-            }
-        }
+        canvasTransform = Instantiate(enemyCanvasPrefab).transform;
+        canvas = canvasTransform.GetComponent<EnemyCanvasDisplayer>();
+        canvasDisplayer.transform = canvasTransform;
     }
 
     void Update()
@@ -62,26 +56,18 @@ public class EnemyDetector : MonoBehaviour
             SetTarget(null);
         }
 
-        if (currentEnemy != null && canvasTransform != null)
+        if (currentEnemy != null)
         {
             canvasTransform.position = currentEnemy.position;
-            if (canvas != null)
-            {
-                canvas.UpdateCircle();
-            }
+            canvas.UpdateCircle();
         }
     }
 
     public void SetClosestTarget()
     {
-        float radius = 0;
-        if (playerStatsSO != null && playerStatsSO.playerManager != null)
-        {
-            radius = playerStatsSO.playerManager.currentPlayerStats.playerDetectEnemyRadius;
-        }
-
+        float radius = playerStatsSO.playerManager.currentPlayerStats.playerDetectEnemyRadius;
         Collider[] targets = Physics.OverlapSphere(transform.position, radius, mask);
-        if (targets == null || targets.Length == 0)
+        if (targets.Length == 0)
         {
             SetTarget(null);
             return;
@@ -116,20 +102,13 @@ public class EnemyDetector : MonoBehaviour
     {
         if (currentEnemy == null)
             return;
-        MobHealth mobHealth = currentEnemy.GetComponent<MobHealth>();
-        if (mobHealth != null)
-        {
-            mobHealth.DiplayStats();
-        }
+        currentEnemy.GetComponent<MobHealth>().DiplayStats();
     }
 
     private void SetTarget(Transform target)
     {
         bool changed = target != currentEnemy;
         currentEnemy = target;
-
-        if (canvasTransform == null)
-            return;
 
         if (target == null)
         {

@@ -39,7 +39,7 @@ public class EnemySoundManager : MonoBehaviour
     /// </summary>
     public void Runnig()
     {
-        if (audioSource != null && !audioSource.isPlaying)
+        if (!audioSource.isPlaying)
         {
             Play(runningClip);
         }
@@ -55,15 +55,9 @@ public class EnemySoundManager : MonoBehaviour
         Play(deathClip);
     }
 
-    /// <summary>
-    /// A missing source or clip plays nothing.
-    /// </summary>
     private void Play(AudioClip clip)
     {
-        if (audioSource != null && clip != null)
-        {
-            audioSource.clip = clip;
-            audioSource.Play();
-        }
+        audioSource.clip = clip;
+        audioSource.Play();
     }
 }

@@ -18,8 +18,6 @@ public class EnemyState : ScriptableObject
 
     private void DoActions(EnemyStateController controller)
     {
-        if (actions == null)
-            return;
         for (int i = 0; i < actions.Length; i++)
         {
             actions[i].Act(controller);
@@ -31,8 +29,6 @@ public class EnemyState : ScriptableObject
     /// </summary>
     private void CheckTransitions(EnemyStateController controller)
     {
-        if (transitions == null)
-            return;
         for (int i = 0; i < transitions.Length; i++)
         {
             bool decisionSucceeded = transitions[i].decision.Decide(controller);

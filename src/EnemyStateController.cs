@@ -26,8 +26,7 @@ public class EnemyStateController : MonoBehaviour
     [HideInInspector] public Transform chaseTarget;
 
     /// <summary>
-    /// Patrol points; when none are set they are taken from enemyManager, or from an EnemyManager
-    /// on a parent.
+    /// Patrol points, taken from enemyManager when it is set.
     /// </summary>
     public EnemyManager enemyManager;
     public List<Transform> wayPointList = new List<Transform>();
@@ -49,35 +48,21 @@ public class EnemyStateController : MonoBehaviour
     private void Awake()
     {
         navMeshAgent = GetComponent<NavMeshAgent>();
-        if (animatorController == null)
-        {
-            animatorController = GetComponent<EnemyAnimationController>();
-        }
+        animatorController = GetComponent<EnemyAnimationController>();
         audioSource = GetComponent<AudioSource>();
-        if (eyes == null)
-        {
-            eyes = transform;
-        }
     }
 
     private void Start()
     {
         KeepBaseSpeed();
 
-        if (wayPointList == null || wayPointList.Count == 0)
+        if (enemyManager != null)
         {
-            if (enemyManager == null)
-            {
-                enemyManager = GetComponentInParent<EnemyManager>();
-            }
-            if (enemyManager != null)
-            {
-                wayPointList = new List<Transform>(enemyManager.wayPointList);
-            }
+            wayPointList = new List<Transform>(enemyManager.wayPointList);
         }
 
         // Decisions other than Look read chaseTarget without a check, so it starts at the player.
-        if (chaseTarget == null && playerStatsSO != null && playerStatsSO.playerManager != null)
+        if (playerStatsSO.playerManager != null)
         {
             chaseTarget = playerStatsSO.playerManager.transform;
         }
@@ -95,10 +80,7 @@ public class EnemyStateController : MonoBehaviour
         detectedLastTick = detectedThisTick;
 
         // The locomotion blend follows the agent's real speed.
-        if (animatorController != null)
-        {
-            animatorController.SetSpeed(navMeshAgent.velocity.magnitude);
-        }
+        animatorController.SetSpeed(navMeshAgent.velocity.magnitude);
     }
 
     public void TransitionToState(EnemyState nextState)
@@ -115,7 +97,7 @@ public class EnemyStateController : MonoBehaviour
     /// </summary>
     public void DetectSound()
     {
-        if (!detectedLastTick && !detectedThisTick && audioSource != null && detectClip != null)
+        if (!detectedLastTick && !detectedThisTick)
         {
             audioSource.clip = detectClip;
             audioSource.Play();

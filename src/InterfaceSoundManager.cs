@@ -55,15 +55,9 @@ public class InterfaceSoundManager : MonoBehaviour
         Play(dieScreenClip);
     }
 
-    /// <summary>
-    /// A missing source or clip plays nothing.
-    /// </summary>
     private void Play(AudioClip clip)
     {
-        if (audioSource != null && clip != null)
-        {
-            audioSource.clip = clip;
-            audioSource.Play();
-        }
+        audioSource.clip = clip;
+        audioSource.Play();
     }
 }

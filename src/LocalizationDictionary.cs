@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// Localized names and descriptions, one table per language, kept in memory only. The chosen
-/// language is remembered in PlayerPrefs "curent_game_language". Lookups never throw: a missing
-/// table, key or text gives the caller's default.
+/// language is remembered in PlayerPrefs "curent_game_language". A missing key gives the caller's
+/// default.
 /// </summary>
 [CreateAssetMenu(menuName = "Localization/Dictionary", fileName = "LocalizationDictionary")]
 public class LocalizationDictionary : ScriptableObject
@@ -14,60 +15,23 @@ public class LocalizationDictionary : ScriptableObject
 
     private const string languageKey = "curent_game_language";
 
-    private Dictionary<Languages, Dictionary<string, LocalizationItem>> tables;
-
-    private Dictionary<Languages, Dictionary<string, LocalizationItem>> Tables
-    {
-        get
-        {
-            if (tables == null)
-                tables = new Dictionary<Languages, Dictionary<string, LocalizationItem>>();
-            return tables;
-        }
-    }
+    private Dictionary<Languages, Dictionary<string, LocalizationItem>> tables = new Dictionary<Languages, Dictionary<string, LocalizationItem>>();
 
     /// <summary>
-    /// Replaces the table of one language with the downloaded one; unreadable or empty data is
-    /// logged and leaves the old table.
+    /// Replaces the table of one language with the downloaded one.
     /// </summary>
     public void AddLocalization(Languages language, string json)
     {
-        LocalizationData data;
-        try
-        {
-            data = JsonUtility.FromJson<LocalizationData>(json);
-        }
-        catch (Exception e)
-        {
-            Debug.Log("Localization " + language + " is not readable: " + e.Message);
-            return;
-        }
-
-        if (data == null || data.items == null)
-        {
-            Debug.Log("Localization " + language + " has no items");
-            return;
-        }
-
-        Dictionary<string, LocalizationItem> table = new Dictionary<string, LocalizationItem>();
-        foreach (LocalizationItem item in data.items)
-        {
-            if (item != null && !string.IsNullOrEmpty(item.key))
-                table[item.key] = item;
-        }
-        Tables[language] = table;
+        tables[language] = JsonUtility.FromJson<LocalizationData>(json).items.ToDictionary(item => item.key);
     }
 
     /// <summary>
-    /// Selects the remembered language (an enum name or its number), English when none or unknown.
+    /// Selects the remembered language, English when none.
     /// </summary>
     public void LoadLanguage()
     {
-        string saved = PlayerPrefs.GetString(languageKey, string.Empty);
         Languages result;
-        if (!Enum.TryParse(saved, out result) || !Enum.IsDefined(typeof(Languages), result))
-            result = Languages.English;
-
+        Enum.TryParse(PlayerPrefs.GetString(languageKey, string.Empty), out result);
         LoadLocalizedText(result);
     }
 
@@ -80,28 +44,19 @@ public class LocalizationDictionary : ScriptableObject
     public string GetLocalizedValueName(string key, string defaultValue)
     {
         LocalizationItem item = Find(key);
-        return item != null && item.name != null ? item.name : defaultValue;
+        return item != null ? item.name : defaultValue;
     }
 
     public string GetLocalizedValueDescription(string key, string defaultValue)
     {
         LocalizationItem item = Find(key);
-        return item != null && item.description != null ? item.description : defaultValue;
+        return item != null ? item.description : defaultValue;
     }
 
-    /// <summary>
-    /// Looks in the current language's table, or in English while that table is missing.
-    /// </summary>
     private LocalizationItem Find(string key)
     {
-        if (string.IsNullOrEmpty(key))
-            return null;
-
         Dictionary<string, LocalizationItem> table;
-        if (!Tables.TryGetValue(language, out table) && !Tables.TryGetValue(Languages.English, out table))
-            return null;
-
         LocalizationItem item;
-        return table.TryGetValue(key, out item) ? item : null;
+        return key != null && tables.TryGetValue(language, out table) && table.TryGetValue(key, out item) ? item : null;
     }
 }

@@ -17,10 +17,6 @@ public class LocalizedUIText : MonoBehaviour
 
     public void Localize()
     {
-        Text text = GetComponent<Text>();
-        if (text != null && localizationDictionary != null)
-        {
-            text.text = localizationDictionary.GetLocalizedValueName(key, "not localized");
-        }
+        GetComponent<Text>().text = localizationDictionary.GetLocalizedValueName(key, "not localized");
     }
 }

@@ -9,9 +9,6 @@ public class MobParticleController : MonoBehaviour
 
     public void EmitParticles()
     {
-        if (hitParticle != null)
-        {
-            hitParticle.Play();
-        }
+        hitParticle.Play();
     }
 }

@@ -9,7 +9,6 @@ public class MusicSoundManager : MonoBehaviour
     public AudioClip musicClip;
 
     private AudioSource audioSource;
-    private bool playing;
 
     private string soundSetting = "soundSetting";
     private string musicSetting = "musicSetting";
@@ -20,18 +19,12 @@ public class MusicSoundManager : MonoBehaviour
     /// </summary>
     public bool isPlay
     {
-        get { return playing; }
+        get { return audioSource.isPlaying; }
         set
         {
-            playing = value;
-            if (audioSource == null)
-                return;
             if (value)
             {
-                if (musicClip != null)
-                {
-                    audioSource.clip = musicClip;
-                }
+                audioSource.clip = musicClip;
                 audioSource.loop = true;
                 audioSource.Play();
             }

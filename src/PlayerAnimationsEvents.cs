@@ -17,7 +17,7 @@ public class PlayerAnimationsEvents : MonoBehaviour
     /// </summary>
     public event EventHandler OnEnemyDeadEvent;
 
-    private PlayerStateController stateController;
+    private PlayerStateController controller;
 
     /// <summary>
     /// Deals the player's current attack power to the enemy targeted when the swing started and
@@ -25,13 +25,12 @@ public class PlayerAnimationsEvents : MonoBehaviour
     /// </summary>
     public void DealDamage()
     {
-        PlayerStateController controller = GetController();
-        if (controller == null || controller.currentEnemy == null)
+        Transform enemy = controller.currentEnemy;
+        if (enemy == null)
             return;
 
-        Transform enemy = controller.currentEnemy;
         MobHealth mobHealth = enemy.GetComponent<MobHealth>();
-        if (mobHealth == null || mobHealth.enemyDead)
+        if (mobHealth.enemyDead)
             return;
 
         int damage = controller.playerManager.currentPlayerStats.playerCurrentAttackPower;
@@ -53,19 +52,11 @@ public class PlayerAnimationsEvents : MonoBehaviour
     /// </summary>
     public void EndAttack()
     {
-        PlayerStateController controller = GetController();
-        if (controller != null)
-        {
-            controller.inAttack = false;
-        }
+        controller.inAttack = false;
     }
 
-    private PlayerStateController GetController()
+    private void Awake()
     {
-        if (stateController == null)
-        {
-            stateController = GetComponentInParent<PlayerStateController>();
-        }
-        return stateController;
+        controller = GetComponentInParent<PlayerStateController>();
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerCollectEvents : MonoBehaviour
 {
-    private PlayerStateController stateController;
+    private PlayerStateController controller;
 
     /// <summary>
     /// One hit on the resource being collected. A loot box opens at its last hit; a tech-coin
@@ -15,8 +15,7 @@ public class PlayerCollectEvents : MonoBehaviour
     /// </summary>
     public void CollectHit()
     {
-        PlayerStateController controller = GetController();
-        if (controller == null || controller.currentResource == null || !controller.currentResource.gameObject.activeInHierarchy)
+        if (controller.currentResource == null || !controller.currentResource.gameObject.activeInHierarchy)
             return;
 
         CollectableGameObject collectable = controller.currentResource.GetComponent<CollectableGameObject>();
@@ -52,19 +51,11 @@ public class PlayerCollectEvents : MonoBehaviour
     /// </summary>
     public void EndCollect()
     {
-        PlayerStateController controller = GetController();
-        if (controller != null)
-        {
-            controller.inCollect = false;
-        }
+        controller.inCollect = false;
     }
 
-    private PlayerStateController GetController()
+    private void Awake()
     {
-        if (stateController == null)
-        {
-            stateController = GetComponentInParent<PlayerStateController>();
-        }
-        return stateController;
+        controller = GetComponentInParent<PlayerStateController>();
     }
 }

@@ -25,15 +25,9 @@ public class PlayerSoundManager : MonoBehaviour
         Play(drinkClip);
     }
 
-    /// <summary>
-    /// A missing source or clip plays nothing.
-    /// </summary>
     private void Play(AudioClip clip)
     {
-        if (audioSource != null && clip != null)
-        {
-            audioSource.clip = clip;
-            audioSource.Play();
-        }
+        audioSource.clip = clip;
+        audioSource.Play();
     }
 }

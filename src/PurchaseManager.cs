@@ -8,27 +8,14 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class PurchaseManager : MonoBehaviour
 {
-    [Tooltip("Catalog to sell; when unset, the GameManager's on this object")]
     public ShopItemStorage shopItemStorage;
 
     public void InitializePurchasing()
     {
-        if (shopItemStorage == null)
-        {
-            GameManager gameManager = GetComponent<GameManager>();
-            if (gameManager != null)
-            {
-                shopItemStorage = gameManager.shopItemStorage;
-            }
-        }
-
         List<string> productIds = new List<string>();
-        if (shopItemStorage != null)
+        foreach (ShopItem item in shopItemStorage.items)
         {
-            foreach (ShopItem item in shopItemStorage.items)
-            {
-                productIds.Add(item.productId);
-            }
+            productIds.Add(item.productId);
         }
         StandInStore.Initialize(productIds);
     }
@@ -39,13 +26,13 @@ public class PurchaseManager : MonoBehaviour
     /// </summary>
     public bool BuyProduct(string productId)
     {
-        ShopItem item = shopItemStorage != null ? shopItemStorage.items.Find(someItem => someItem.productId == productId) : null;
-        if (item == null || !StandInStore.Purchase(productId))
+        if (!StandInStore.Purchase(productId))
         {
             Debug.Log("Purchase of " + productId + " is not paid");
             return false;
         }
 
+        ShopItem item = shopItemStorage.items.Find(someItem => someItem.productId == productId);
         PlayerStatsSO playerStatsSO = GetComponent<GameManager>().playerStatsSO;
         if (item.goldCoin != 0)
         {

@@ -26,16 +26,13 @@ public class SelectedItemController : MonoBehaviour
     /// </summary>
     public void Clicked(object sender, EventArgs e)
     {
-        BaseInventoryItemView view = sender as BaseInventoryItemView;
-        if (view == null)
-            return;
-
+        BaseInventoryItemView view = (BaseInventoryItemView)sender;
         if (selectedItem != null)
         {
             selectedItem.DeselectObject();
         }
 
-        if (view == selectedItem || view.itemSlot == null || view.itemSlot.IsEmpty)
+        if (view == selectedItem || view.itemSlot.IsEmpty)
         {
             selectedItem = null;
         }
@@ -53,19 +50,7 @@ public class SelectedItemController : MonoBehaviour
     /// </summary>
     public void LongClick(object sender, EventArgs e)
     {
-        BaseInventoryItemView view = sender as BaseInventoryItemView;
-        LongClickEventArgs args = e as LongClickEventArgs;
-        if (view == null || args == null || description == null)
-            return;
-
-        if (args.pressed && view.itemSlot != null && !view.itemSlot.IsEmpty)
-        {
-            description.ShowItemDescription(view.itemSlot.ItemID, view.transform.position);
-        }
-        else
-        {
-            description.HideDescription();
-        }
+        description.ShowDescriptionInRestObj(sender, e);
     }
 
     /// <summary>
@@ -73,10 +58,7 @@ public class SelectedItemController : MonoBehaviour
     /// </summary>
     public void UpdateButtons()
     {
-        if (deleteButton != null)
-        {
-            deleteButton.interactable = selectedItem != null && selectedItem.itemSlot != null && !selectedItem.itemSlot.IsEmpty;
-        }
+        deleteButton.interactable = selectedItem != null && !selectedItem.itemSlot.IsEmpty;
     }
 
     /// <summary>
@@ -85,12 +67,12 @@ public class SelectedItemController : MonoBehaviour
     /// </summary>
     public void DeleteSelectedItemConfirmed()
     {
-        if (selectedItem == null || selectedItem.itemSlot == null || selectedItem.itemSlot.IsEmpty)
+        if (selectedItem == null || selectedItem.itemSlot.IsEmpty)
             return;
 
         InventorySlot slot = selectedItem.itemSlot;
-        Inventory inventory = inventorySO != null ? inventorySO.inventory : null;
-        bool equipped = inventory != null && inventory.EquipmentSlots != null && inventory.EquipmentSlots.Contains(slot);
+        Inventory inventory = inventorySO.inventory;
+        bool equipped = inventory.EquipmentSlots.Contains(slot);
 
         if (equipped)
         {

@@ -7,9 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ShopDisplay : MonoBehaviour
 {
-    [Tooltip("Tab that sells gold coins")]
     public GameObject coinPanel;
-    [Tooltip("The shop's other tabs")]
     public List<GameObject> otherPanels = new List<GameObject>();
 
     private string gameManagerTag = "GameManager";
@@ -21,15 +19,9 @@ public class ShopDisplay : MonoBehaviour
     {
         foreach (GameObject panel in otherPanels)
         {
-            if (panel != null)
-            {
-                panel.SetActive(false);
-            }
+            panel.SetActive(false);
         }
-        if (coinPanel != null)
-        {
-            coinPanel.SetActive(true);
-        }
+        coinPanel.SetActive(true);
     }
 
     /// <summary>

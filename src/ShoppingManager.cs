@@ -9,24 +9,8 @@ using UnityEngine;
 public class ShoppingManager : MonoBehaviour
 {
     public PlayerStatsSO playerStatsSO;
-    [Tooltip("When unset, the GameManager's on this object")]
     public CloudStorage cloudStorage;
-    [Tooltip("When unset, the GameManager's on this object")]
     public ItemsStorage itemsStorage;
-
-    private void Awake()
-    {
-        GameManager gameManager = GetComponent<GameManager>();
-        if (gameManager != null)
-        {
-            if (cloudStorage == null)
-                cloudStorage = gameManager.cloudStorage;
-            if (itemsStorage == null)
-                itemsStorage = gameManager.itemsStorage;
-            if (playerStatsSO == null)
-                playerStatsSO = gameManager.playerStatsSO;
-        }
-    }
 
     /// <summary>
     /// Puts a crafted item into the first empty ready slot: a stackable one with durability 1,
@@ -34,25 +18,18 @@ public class ShoppingManager : MonoBehaviour
     /// </summary>
     public void AddCraft(string itemName, bool stackable, int count)
     {
-        BaseItemInfo item = FindItem(itemName);
-        if (item == null || count <= 0)
-            return;
-
-        CraftQueueController craft = playerStatsSO != null ? playerStatsSO.craftQueueController : null;
-        InventorySlot readySlot = craft != null && craft.readyItems != null
-            ? craft.readyItems.FirstOrDefault(slot => slot.IsEmpty)
-            : null;
-
+        CraftQueueController craft = playerStatsSO.craftQueueController;
+        InventorySlot readySlot = craft.readyItems.FirstOrDefault(slot => slot.IsEmpty);
         if (readySlot == null)
         {
             AddReward(itemName, stackable, count);
             return;
         }
 
+        BaseItemInfo item = itemsStorage.Items.First(someItem => someItem.Name == itemName);
         readySlot.ItemInfo = item;
         readySlot.CurrentCount = count;
-        EquipmentItemInfo equipment = item as EquipmentItemInfo;
-        readySlot.currentDurability = !stackable && equipment != null ? equipment.maxDurability : 1f;
+        readySlot.currentDurability = stackable ? 1f : ((EquipmentItemInfo)item).maxDurability;
         craft.OnQueueChangedCall();
     }
 
@@ -63,18 +40,15 @@ public class ShoppingManager : MonoBehaviour
     /// </summary>
     public void AddReward(string itemName, bool stackable, int count)
     {
-        if (FindItem(itemName) == null || count <= 0)
-            return;
-
         CloudItem cloudItem = new CloudItem(itemName, count);
 
-        PlayerManager playerManager = playerStatsSO != null ? playerStatsSO.playerManager : null;
-        if (playerManager != null && playerManager.playerInventory != null)
+        PlayerManager playerManager = playerStatsSO.playerManager;
+        if (playerManager != null)
         {
             playerManager.playerInventory.ComplexAdd(cloudItem);
         }
 
-        if (cloudItem.count > 0 && cloudStorage != null)
+        if (cloudItem.count > 0)
         {
             if (playerManager != null)
             {
@@ -82,24 +56,5 @@ public class ShoppingManager : MonoBehaviour
             }
             cloudStorage.Add(itemName, cloudItem.count);
         }
-    }
-
-    /// <summary>
-    /// Unknown names are logged and dropped, since no inventory could ever take them.
-    /// </summary>
-    private BaseItemInfo FindItem(string itemName)
-    {
-        ItemsStorage storage = itemsStorage;
-        if (storage == null && playerStatsSO != null && playerStatsSO.craftQueueController != null)
-        {
-            storage = playerStatsSO.craftQueueController.storage;
-        }
-
-        BaseItemInfo item = storage != null ? storage.Items.FirstOrDefault(someItem => someItem.Name == itemName) : null;
-        if (item == null)
-        {
-            Debug.Log("ShoppingManager: unknown item " + itemName);
-        }
-        return item;
     }
 }

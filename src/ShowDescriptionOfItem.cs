@@ -14,23 +14,16 @@ public class ShowDescriptionOfItem : MonoBehaviour
     public TechnologiesTree technologiesTree;
     public LocalizationDictionary localizationDictionary;
 
-    [Tooltip("Panel shown and hidden; this object when unset")]
-    public Transform descriptionPanel;
     public Text nameText;
     public Text descriptionText;
     public Text statsText;
-
-    private Transform Panel
-    {
-        get { return descriptionPanel != null ? descriptionPanel : transform; }
-    }
 
     /// <summary>
     /// An unknown item id hides the panel.
     /// </summary>
     public void ShowItemDescription(int itemId, Vector3 position)
     {
-        BaseItemInfo item = itemsStorage != null ? itemsStorage.Items.FirstOrDefault(someItem => someItem.Id == itemId) : null;
+        BaseItemInfo item = itemsStorage.Items.FirstOrDefault(someItem => someItem.Id == itemId);
         if (item == null)
         {
             HideDescription();
@@ -44,7 +37,7 @@ public class ShowDescriptionOfItem : MonoBehaviour
         {
             if (builder.Length > 0)
                 builder.Append('\n');
-            builder.Append(Localize(stats[i], true)).Append(": ").Append(stats[i + 1]);
+            builder.Append(localizationDictionary.GetLocalizedValueName(stats[i], "not localized")).Append(": ").Append(stats[i + 1]);
         }
 
         Show(item.Name, builder.ToString(), position);
@@ -55,7 +48,7 @@ public class ShowDescriptionOfItem : MonoBehaviour
     /// </summary>
     public void ShowTechnologyDescription(int techId, Vector3 position)
     {
-        Technology tech = technologiesTree != null ? technologiesTree.technologies.FirstOrDefault(someTech => someTech.id == techId) : null;
+        Technology tech = technologiesTree.technologies.FirstOrDefault(someTech => someTech.id == techId);
         if (tech == null)
         {
             HideDescription();
@@ -66,14 +59,13 @@ public class ShowDescriptionOfItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Press and release of a restore slot (sender RestoreSlotItemView, args LongClickEventArgs).
+    /// Press and release of an item view (args LongClickEventArgs): a pressed view with an item
+    /// shows its description, anything else hides it.
     /// </summary>
     public void ShowDescriptionInRestObj(object sender, EventArgs e)
     {
-        BaseInventoryItemView view = sender as BaseInventoryItemView;
-        LongClickEventArgs args = e as LongClickEventArgs;
-
-        if (view != null && args != null && args.pressed && view.itemSlot != null && !view.itemSlot.IsEmpty)
+        BaseInventoryItemView view = (BaseInventoryItemView)sender;
+        if (((LongClickEventArgs)e).pressed && !view.itemSlot.IsEmpty)
         {
             ShowItemDescription(view.itemSlot.ItemID, view.transform.position);
         }
@@ -85,28 +77,16 @@ public class ShowDescriptionOfItem : MonoBehaviour
 
     public void HideDescription()
     {
-        Panel.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     private void Show(string key, string stats, Vector3 position)
     {
-        if (nameText != null)
-            nameText.text = Localize(key, true);
-        if (descriptionText != null)
-            descriptionText.text = Localize(key, false);
-        if (statsText != null)
-            statsText.text = stats;
+        nameText.text = localizationDictionary.GetLocalizedValueName(key, "not localized");
+        descriptionText.text = localizationDictionary.GetLocalizedValueDescription(key, "not localized");
+        statsText.text = stats;
 
-        Panel.position = position;
-        Panel.gameObject.SetActive(true);
-    }
-
-    private string Localize(string key, bool name)
-    {
-        if (localizationDictionary == null)
-            return key;
-        return name
-            ? localizationDictionary.GetLocalizedValueName(key, "not localized")
-            : localizationDictionary.GetLocalizedValueDescription(key, "not localized");
+        transform.position = position;
+        gameObject.SetActive(true);
     }
 }

@@ -17,21 +17,18 @@ public class SpriteAtlasContainer : ScriptableObject
     [Tooltip("Maps technology ids to technology names, the technology sprites' keys")]
     public TechnologiesTree technologiesTree;
 
-    private Dictionary<string, Sprite> cache;
+    private Dictionary<string, Sprite> cache = new Dictionary<string, Sprite>();
 
     public Sprite GetSpriteByName(string name)
     {
         if (string.IsNullOrEmpty(name))
             return null;
 
-        if (cache == null)
-            cache = new Dictionary<string, Sprite>();
-
         Sprite sprite;
-        if (cache.TryGetValue(name, out sprite) && sprite != null)
+        if (cache.TryGetValue(name, out sprite))
             return sprite;
 
-        sprite = sprites != null ? sprites.FirstOrDefault(someSprite => someSprite != null && someSprite.name == name) : null;
+        sprite = sprites.FirstOrDefault(someSprite => someSprite.name == name);
         if (sprite == null)
         {
             sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
@@ -43,13 +40,13 @@ public class SpriteAtlasContainer : ScriptableObject
 
     public Sprite GetItemSpriteById(int id)
     {
-        BaseItemInfo item = itemsStorage != null ? itemsStorage.Items.FirstOrDefault(someItem => someItem.Id == id) : null;
+        BaseItemInfo item = itemsStorage.Items.FirstOrDefault(someItem => someItem.Id == id);
         return GetSpriteByName(item != null ? item.Name : "item_" + id);
     }
 
     public Sprite GetTechnologySpriteById(int id)
     {
-        Technology tech = technologiesTree != null ? technologiesTree.technologies.FirstOrDefault(someTech => someTech.id == id) : null;
+        Technology tech = technologiesTree.technologies.FirstOrDefault(someTech => someTech.id == id);
         return GetSpriteByName(tech != null ? tech.name : "tech_" + id);
     }
 

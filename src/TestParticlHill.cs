@@ -7,19 +7,8 @@ public class TestParticlHill : MonoBehaviour
 {
     public ParticleSystem hillParticle;
 
-    private void Awake()
-    {
-        if (hillParticle == null)
-        {
-            hillParticle = GetComponent<ParticleSystem>();
-        }
-    }
-
     public void Emit()
     {
-        if (hillParticle != null)
-        {
-            hillParticle.Play();
-        }
+        hillParticle.Play();
     }
 }

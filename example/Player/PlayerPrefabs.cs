@@ -11,8 +11,6 @@ namespace Example
     /// </summary>
     public partial class Prefabs
     {
-        public GameObject damageFromPlayerText, damageToPlayerText, healingPlayerText;
-
         partial void AddPlayerParts(GameObject player)
         {
             PlayerStateController ai = player.AddComponent<PlayerStateController>();
@@ -62,15 +60,15 @@ namespace Example
             DamageTextEmmiter emitter = numbers.GetComponent<DamageTextEmmiter>();
             emitter.pso = assets.playerStatsSO;
             emitter.parentTransform = numbers.transform;
-            emitter.damageFromPlayerPrefab = FloatingNumber(ref damageFromPlayerText, "DamageFromPlayer", Color.white);
-            emitter.damageToPlayerPrefab = FloatingNumber(ref damageToPlayerText, "DamageToPlayer", Color.red);
-            emitter.healingPlayerPrefab = FloatingNumber(ref healingPlayerText, "HealingPlayer", Color.green);
+            emitter.damageFromPlayerPrefab = FloatingNumber("DamageFromPlayer", Color.white);
+            emitter.damageToPlayerPrefab = FloatingNumber("DamageToPlayer", Color.red);
+            emitter.healingPlayerPrefab = FloatingNumber("HealingPlayer", Color.green);
         }
 
         /// <summary>A number that floats up for its clip's length and then removes itself.</summary>
-        private static FloatingText FloatingNumber(ref GameObject prefab, string name, Color color)
+        private static FloatingText FloatingNumber(string name, Color color)
         {
-            prefab = EngineHost.CreatePrefab(name, typeof(RectTransform), typeof(Animator), typeof(Text), typeof(FloatingText));
+            GameObject prefab = EngineHost.CreatePrefab(name, typeof(RectTransform), typeof(Animator), typeof(Text), typeof(FloatingText));
             prefab.GetComponent<Animator>().AddState("Float", null, 0.8f, false);
             FloatingText text = prefab.GetComponent<FloatingText>();
             text.animator = prefab.GetComponent<Animator>();

@@ -21,7 +21,6 @@ namespace AppodealAds.Unity.Api
     public static class Appodeal
     {
         public const int REWARDED_VIDEO = 128;
-        public const int NON_SKIPPABLE_VIDEO = 128;
 
         private static INonSkippableVideoAdListener nonSkippableVideoListener;
 

@@ -19,11 +19,6 @@ namespace UnityStandardAssets.CrossPlatformInput
             EngineHost.Resetting += axes.Clear;
         }
 
-        public static bool AxisExists(string name)
-        {
-            return axes.ContainsKey(name);
-        }
-
         /// <summary>Adds the axis at 0 (an axis already there is reset to 0).</summary>
         public static void RegisterVirtualAxis(string name)
         {

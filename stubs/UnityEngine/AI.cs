@@ -15,9 +15,9 @@ namespace UnityEngine.AI
     /// </summary>
     public sealed class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance;
-        public float radius = 0.5f, height = 2f, baseOffset;
-        public bool updatePosition = true, updateRotation = true, autoBraking = true, autoRepath = true;
+        public float speed = 3.5f, stoppingDistance;
+        public float radius = 0.5f, height = 2f;
+        public bool updatePosition = true, updateRotation = true;
         [NonSerialized] private Vector3 target, lastVelocity;
         [NonSerialized] private bool hasTarget, stopped;
 
@@ -30,12 +30,6 @@ namespace UnityEngine.AI
             set { target = value; hasTarget = true; }
         }
 
-        public bool SetDestination(Vector3 target)
-        {
-            destination = target;
-            return true;
-        }
-
         public bool isStopped
         {
             get => stopped;
@@ -43,10 +37,8 @@ namespace UnityEngine.AI
         }
 
         public Vector3 velocity => stopped || !hasTarget ? Vector3.zero : lastVelocity;
-        public Vector3 desiredVelocity => velocity;
         public bool isOnNavMesh => enabledField && owner != null && owner.activeInHierarchy;
         public bool pathPending => false;
-        public bool hasPath => hasTarget && remainingDistance > stoppingDistance;
         public float remainingDistance
         {
             get
@@ -60,13 +52,6 @@ namespace UnityEngine.AI
 
         /// <summary>Distances within this of the stopping point count as arrived (float steps land a few ulps off).</summary>
         private static float Tolerance(Vector3 a, Vector3 b) => 1e-4f + 2e-6f * (a.magnitude + b.magnitude);
-        public Vector3 nextPosition => owner.transformComponent.position;
-
-        public void ResetPath()
-        {
-            hasTarget = false;
-            lastVelocity = Vector3.zero;
-        }
 
         public bool Warp(Vector3 newPosition)
         {

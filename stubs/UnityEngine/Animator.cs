@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public float length;
         public bool isLooping;
-        public float frameRate = 30f;
     }
 
     public struct AnimatorClipInfo
@@ -18,22 +17,12 @@ namespace UnityEngine
         private readonly float weightValue;
         internal AnimatorClipInfo(AnimationClip clip, float weight) { clipValue = clip; weightValue = weight; }
         public AnimationClip clip => clipValue;
-        public float weight => weightValue;
     }
 
     public struct AnimatorStateInfo
     {
-        internal int nameHash, fullHash;
-        internal float lengthValue, normalized, speedValue;
-        internal bool looping;
-
-        public int shortNameHash => nameHash;
-        public int fullPathHash => fullHash;
-        public float length => lengthValue;
-        public float normalizedTime => normalized;
+        internal float speedValue;
         public float speed => speedValue;
-        public bool loop => looping;
-        public bool IsName(string name) => Animator.StringToHash(name) == nameHash || Animator.StringToHash(name) == fullHash;
     }
 
     /// <summary>An event of a state's clip: at `time` seconds the method is sent to the Animator's object.</summary>
@@ -96,20 +85,6 @@ namespace UnityEngine
             return this;
         }
 
-        public AnimatorState AddEvent(float time, string functionName, object argument)
-        {
-            var e = new AnimationEvent { time = time, functionName = functionName };
-            switch (argument)
-            {
-                case string s: e.stringParameter = s; break;
-                case float f: e.floatParameter = f; break;
-                case int i: e.intParameter = i; e.floatParameter = i; break;
-                case Object o: e.objectReferenceParameter = o; break;
-            }
-            events.Add(e);
-            return this;
-        }
-
         public AnimatorState AddBehaviour(StateMachineBehaviour behaviour)
         {
             behaviours.Add(behaviour);
@@ -127,7 +102,6 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         public float speed = 1f;
-        public bool applyRootMotion;
         public List<AnimatorState> states = new List<AnimatorState>();
         [SerializeField] private List<AnimatorControllerParameter> controllerParameters = new List<AnimatorControllerParameter>();
         [NonSerialized] private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
@@ -161,10 +135,6 @@ namespace UnityEngine
             controllerParameters.Add(p);
         }
 
-        public AnimatorControllerParameter[] parameters => controllerParameters.ToArray();
-        public int parameterCount => controllerParameters.Count;
-        public AnimatorControllerParameter GetParameter(int index) => controllerParameters[index];
-
         private AnimatorControllerParameter Default(int id, AnimatorControllerParameterType type)
             => controllerParameters.Find(p => p.type == type && p.nameHash == id);
 
@@ -180,33 +150,18 @@ namespace UnityEngine
         }
 
         public void SetBool(int id, bool value) => bools[id] = value;
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public bool GetBool(int id) => bools.TryGetValue(id, out bool v) ? v : triggers.Contains(id) || (Default(id, AnimatorControllerParameterType.Bool)?.defaultBool ?? false);
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public void SetFloat(int id, float value) => floats[id] = value;
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
         public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : Default(id, AnimatorControllerParameterType.Float)?.defaultFloat ?? 0f;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetInteger(int id, int value) => ints[id] = value;
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public int GetInteger(int id) => ints.TryGetValue(id, out int v) ? v : Default(id, AnimatorControllerParameterType.Int)?.defaultInt ?? 0;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public void SetTrigger(int id) => triggers.Add(id);
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => triggers.Remove(id);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             EnsureStarted();
             return current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(current.clip, 1f) };
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            EnsureStarted();
-            return Info(current);
         }
 
         public void Rebind()
@@ -221,11 +176,7 @@ namespace UnityEngine
         private AnimatorStateInfo Info(AnimatorState s)
         {
             if (s == null) return default;
-            return new AnimatorStateInfo
-            {
-                nameHash = StringToHash(s.name), fullHash = StringToHash("Base Layer." + s.name), lengthValue = s.length,
-                normalized = s.length > 0 ? stateTime / s.length : 1f, speedValue = speed, looping = s.loop
-            };
+            return new AnimatorStateInfo { speedValue = speed };
         }
 
         private static bool IsDefault(AnimatorState s) => string.IsNullOrEmpty(s.parameter);

@@ -6,7 +6,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -30,30 +29,6 @@ namespace UnityEngine
         public HeaderAttribute(string header) => this.header = header;
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute
-    {
-        public readonly float height;
-        public SpaceAttribute() => height = 8f;
-        public SpaceAttribute(float height) => this.height = height;
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public readonly int minLines, maxLines;
-        public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() => lines = 3;
-        public MultilineAttribute(int lines) => this.lines = lines;
-    }
-
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class SerializeField : Attribute { }
 
@@ -65,7 +40,6 @@ namespace UnityEngine
     {
         public string menuName { get; set; }
         public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     /// <summary>AddComponent adds the required components first (not Instantiate).</summary>
@@ -74,29 +48,8 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) => m_Type1 = requiredComponent2;
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) => m_Type2 = requiredComponent3;
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
     public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, Inherited = true, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string itemName) { }
-    }
 }

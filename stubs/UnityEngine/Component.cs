@@ -25,14 +25,6 @@ namespace UnityEngine
             set { if (owner != null) owner.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
-
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
-
         /// <summary>Called by the engine when this component joins its object (registries).</summary>
         internal virtual void OnAttached() { }
         /// <summary>Engine-side enable/disable for built-in behaviours (MonoBehaviours use their magic methods).</summary>
@@ -40,17 +32,11 @@ namespace UnityEngine
         internal virtual void EngineDisable() { }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T GetComponentInParent<T>(bool includeInactive) => gameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
@@ -75,7 +61,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A game script. The engine finds its magic methods (Awake, OnEnable, Start, FixedUpdate, Update,
-    /// LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Focus/Quit, OnTriggerEnter/Exit/Stay) by
+    /// LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Focus/Quit, OnTriggerEnter, OnPreRender/OnPostRender) by
     /// reflection, public or private, on any class of its hierarchy.
     /// </summary>
     public class MonoBehaviour : Behaviour
@@ -85,8 +71,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public MonoBehaviour() => magic = Magic.For(GetType());
-
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -99,39 +83,15 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Engine.CreateRoutine(this, methodName, value);
-            if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            Coroutine co = StartCoroutine(routine);
-            if (co != null) co.methodName = methodName;
-            return co;
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && routine.owner == this) Coroutines.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.root == routine) Coroutines.Stop(co);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.methodName == methodName) Coroutines.Stop(co);
         }
 
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray()) Coroutines.Stop(co);
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>
@@ -159,16 +119,6 @@ namespace UnityEngine
             Cloner.FillDefaults(so);
             Engine.ScriptableCreated(so);
             return so;
-        }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = asm.GetType(className);
-                if (t != null) return CreateInstance(t);
-            }
-            return null;
         }
 
         /// <summary>Makes the instance without running the creation callbacks.</summary>

@@ -17,10 +17,8 @@ namespace UnityEngine
         public int cullingMask = -1;
         public DepthTextureMode depthTextureMode;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
         public float depth;
         internal static Camera rendering;
 
@@ -28,10 +26,6 @@ namespace UnityEngine
 
         public static Camera main => Engine.Cameras.FirstOrDefault(c => !c.destroyed && c.enabledField && c.owner.IsLive && c.owner.activeInHierarchy && c.owner.CompareTag("MainCamera"));
         public static Camera current => rendering;
-        public static Camera[] allCameras => Engine.Cameras.Where(c => !c.destroyed && c.enabledField && c.owner.IsLive && c.owner.activeInHierarchy).ToArray();
-
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>A pinhole projection to pixels (x right, y up, z = depth in front of the camera).</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -44,12 +38,6 @@ namespace UnityEngine
             float depth = Math.Abs(local.z) < 1e-4f ? 1e-4f : local.z;
             float focal = half / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector3(Screen.width / 2f + local.x / depth * focal, half + local.y / depth * focal, local.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 s = WorldToScreenPoint(position);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
     }
 
@@ -64,15 +52,13 @@ namespace UnityEngine
         public RenderMode renderMode;
         public Camera worldCamera;
         public bool overrideSorting;
-        public int sortingLayerID, sortingOrder;
-        public float planeDistance = 100f, scaleFactor = 1f;
+        public int sortingLayerID;
         public AdditionalCanvasShaderChannels additionalShaderChannels;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
     }
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -81,22 +67,16 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f, spatialBlend, maxDistance = 500f;
+        public bool loop, playOnAwake = true;
         public AudioRolloffMode rolloffMode;
         [NonSerialized] private bool playing;
-        [NonSerialized] public AudioClip lastOneShot;
 
         public bool isPlaying => playing && enableCalled;
         public float time { get; set; }
 
         public void Play() => playing = true;
-        public void Play(ulong delay) => playing = true;
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
-        public void UnPause() => playing = true;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
-        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
 
         internal override void EngineEnable() { if (playOnAwake && clip != null) playing = true; }
         internal override void EngineDisable() => playing = false;
@@ -127,16 +107,7 @@ namespace UnityEngine
         [NonSerialized] private bool playing;
         public bool shapeEnabled = true;
         public float shapeRadius = 1f;
-        public bool playOnAwake = true;
-
-        public bool isPlaying => playing;
-        public bool isStopped => !playing;
         public void Play() => playing = true;
-        public void Play(bool withChildren) => playing = true;
-        public void Stop() => playing = false;
-        public void Stop(bool withChildren) => playing = false;
-        public void Pause() => playing = false;
-        public void Clear() { }
 
         public ShapeModule shape => new ShapeModule(this);
 
@@ -161,19 +132,10 @@ namespace UnityEngine
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
-    }
-
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override float Reach => radius;
     }
 
     public sealed class CapsuleCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f, height = 2f;
         internal override float Reach => radius;
     }
@@ -188,7 +150,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public sealed class Mesh : Object
@@ -196,19 +157,8 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
-        public Vector3[] normals = new Vector3[0];
 
         public void MarkDynamic() { }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            triangles = new int[0];
-            uv = new Vector2[0];
-            normals = new Vector3[0];
-        }
     }
 
     public class Texture : Object

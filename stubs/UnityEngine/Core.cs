@@ -32,7 +32,6 @@ namespace UnityEngine
         /// <summary>Scaled seconds of this frame; inside FixedUpdate it is fixedDeltaTime.</summary>
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameStep * timeScaleValue;
         public static float unscaledDeltaTime => frameStep;
-        public static float smoothDeltaTime => deltaTime;
 
         /// <summary>The physics step: the frame step unless a script sets it.</summary>
         public static float fixedDeltaTime
@@ -41,12 +40,8 @@ namespace UnityEngine
             set => fixedDeltaOverride = value;
         }
 
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledTimeD;
-        public static float fixedTime => (float)(fixedStepCount * (double)fixedDeltaTime);
-        public static float timeSinceLevelLoad => (float)timeD;
-        public static float realtimeSinceStartup => (float)unscaledTimeD;
         public static int frameCount => frameCountValue;
 
         internal static void BeginFrame(float step)
@@ -73,29 +68,12 @@ namespace UnityEngine
     /// <summary>Writes to the console (EngineHost.EchoLog) and to EngineHost.Log ("Warning: " / "Error: " prefixes).</summary>
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => EngineHost.Write(LogType.Log, Format(message));
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => EngineHost.Write(LogType.Warning, Format(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => EngineHost.Write(LogType.Error, Format(message));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => EngineHost.Write(LogType.Exception, exception?.ToString() ?? "Null");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition) EngineHost.Write(LogType.Assert, "Assertion failed" + (message == null ? "" : ": " + message));
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
 
         private static string Format(object message) => message == null ? "Null" : message.ToString();
     }
@@ -105,18 +83,8 @@ namespace UnityEngine
     public static class Application
     {
         public static string version => EngineHost.Version;
-        public static string persistentDataPath => EngineHost.DataPath;
-        public static string productName => "Game";
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static bool isFocused { get; internal set; } = true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static int targetFrameRate { get; set; } = -1;
-
-        /// <summary>Quits as the host's EngineHost.Quit does (OnApplicationQuit, teardown, PlayerPrefs saved).</summary>
-        public static void Quit() => EngineHost.Quit();
-        public static void Quit(int exitCode) => EngineHost.Quit();
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
@@ -131,13 +99,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi => 440f;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
 
         internal static void Reset() { width = 1080; height = 1920; sleepTimeout = SleepTimeout.SystemSetting; }
     }
@@ -145,14 +106,11 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static bool fog { get; set; }
-        public static Color fogColor { get; set; } = Color.gray;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => EngineHost.DeviceId;
-        public static string deviceModel => "Stand-in";
-        public static string operatingSystem => "Stand-in OS";
     }
 
     public static class GUIUtility
@@ -195,7 +153,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Store[key] = value ?? "";
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Store.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Store.ContainsKey(key);
         public static void DeleteKey(string key) => Store.Remove(key);
         public static void DeleteAll() => Store.Clear();
 
@@ -207,7 +164,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Seeded with EngineHost.Seed at Reset. Range(int) excludes max; Range(float) and value include it.</summary>
+    /// <summary>Reseeded at EngineHost.Reset. Range(int) excludes max; Range(float) and value include it.</summary>
     public static class Random
     {
         private static System.Random rng = new System.Random(0);
@@ -220,27 +177,6 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive)
             => maxExclusive <= minInclusive ? minInclusive : rng.Next(minInclusive, maxExclusive);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-                return v;
-            }
-        }
-
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 
     /// <summary>Layers: a fixed table (Unity's built-in ones, then the game's at 8 and up).</summary>
@@ -278,8 +214,6 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
@@ -298,12 +232,7 @@ namespace UnityEngine
     /// </summary>
     public static class Physics
     {
-        public const int AllLayers = -1;
         public const int DefaultRaycastLayers = -5;
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-            => OverlapSphere(position, radius, AllLayers);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Engine.Colliders.Where(c => !c.destroyed && c.enabled && c.owner.IsLive && c.owner.activeInHierarchy

@@ -23,54 +23,21 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly double until;
-        public WaitForSecondsRealtime(float time) => until = Time.unscaledTimeD + time;
-        public override bool keepWaiting => Time.unscaledTimeD < until - 1e-6;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => predicate();
-    }
-
     /// <summary>An operation finishing on a later frame (scene loads, web requests); a coroutine can yield it.</summary>
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         internal float progressValue;
-        private Action<AsyncOperation> completedHandlers;
 
         public bool isDone => done;
         public float progress => done ? 1f : progressValue;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-
-        /// <summary>Fires when the operation finishes (at once if it has already).</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value?.Invoke(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
 
         internal void Finish()
         {
             if (done) return;
             done = true;
             progressValue = 1f;
-            var handlers = completedHandlers;
-            completedHandlers = null;
-            if (handlers != null) Engine.Guard(() => handlers(this));
         }
     }
 
@@ -79,7 +46,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame, waitFixed;

@@ -385,13 +385,6 @@ namespace UnityEngine
             return t.IsValueType ? Activator.CreateInstance(t) : null;
         }
 
-        internal static IEnumerator CreateRoutine(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = Magic.FindReceiver(mb.GetType(), name, new[] { value?.GetType() });
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) return null;
-            return (IEnumerator)Magic.Invoke(m, mb, m.GetParameters().Length == 0 ? null : new[] { value });
-        }
-
         // ---- the frame ----
         internal static void Frame()
         {

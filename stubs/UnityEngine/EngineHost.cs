@@ -14,16 +14,13 @@ namespace UnityEngine
     public static class EngineHost
     {
         private static readonly List<string> log = new List<string>();
-        private static int seed;
 
-        /// <summary>Folder of the PlayerPrefs file and Application.persistentDataPath.</summary>
+        /// <summary>Folder of the PlayerPrefs file.</summary>
         public static string DataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-standin-data");
         public static string Version { get; set; } = "1.0";
         public static string DeviceId { get; set; } = "device-0001";
         /// <summary>Simulated seconds per frame (unscaled).</summary>
         public static float FrameTime { get; set; } = 0.05f;
-        /// <summary>Seed of UnityEngine.Random; setting it reseeds at once, Reset reseeds with it.</summary>
-        public static int Seed { get => seed; set { seed = value; Random.InitState(value); } }
         /// <summary>Whether Debug output is also written to Console.Out (default true).</summary>
         public static bool EchoLog { get; set; } = true;
 
@@ -32,7 +29,7 @@ namespace UnityEngine
         public static int FrameCount => UnityEngine.Time.frameCount;
         /// <summary>Simulated unscaled seconds since Reset.</summary>
         public static float Time => UnityEngine.Time.unscaledTime;
-        /// <summary>True after Quit (or Application.Quit).</summary>
+        /// <summary>True after Quit.</summary>
         public static bool QuitRequested { get; private set; }
 
         /// <summary>Raised every frame after the coroutines, NavMeshAgents and Animators, before LateUpdate (for plug-in stand-ins).</summary>
@@ -64,7 +61,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Networking.WebRequests.Clear();
             UnityEngine.Time.Reset(FrameTime);
-            Random.InitState(seed);
+            Random.InitState(0);
             Screen.Reset();
             RenderSettings.fog = false;
             AudioListener.volume = 1f;
@@ -84,9 +81,6 @@ namespace UnityEngine
         /// <summary>The content of a named scene: the builder runs each time the scene is loaded.</summary>
         public static void RegisterScene(string name, Action build) => Engine.SceneBuilders[name] = build;
 
-        /// <summary>Creates an empty loaded scene now and makes it active.</summary>
-        public static Scene CreateScene(string name) => CreateScene(name, null);
-
         /// <summary>Creates a loaded scene now, makes it active and builds it (Awake/OnEnable run when the build returns).</summary>
         public static Scene CreateScene(string name, Action build)
         {
@@ -95,9 +89,6 @@ namespace UnityEngine
             if (build != null) Engine.BuildInto(s, build);
             return new Scene(s.handle);
         }
-
-        /// <summary>Loads a registered scene at once (Single: the others are unloaded and it becomes active).</summary>
-        public static Scene LoadSceneNow(string name, LoadSceneMode mode = LoadSceneMode.Single) => SceneManager.LoadNow(name, mode);
 
         /// <summary>
         /// Runs host code as a scene or prefab load would: objects, components and ScriptableObjects made
@@ -197,8 +188,6 @@ namespace UnityEngine
 
         // ---- physics triggers ----
         public static void SendTriggerEnter(Collider target, Collider other) => SendTrigger(target, other, m => m.OnTriggerEnter);
-        public static void SendTriggerExit(Collider target, Collider other) => SendTrigger(target, other, m => m.OnTriggerExit);
-        public static void SendTriggerStay(Collider target, Collider other) => SendTrigger(target, other, m => m.OnTriggerStay);
 
         /// <summary>Calls the handler on every script of the target's object (disabled scripts too, as Unity does).</summary>
         private static void SendTrigger(Collider target, Collider other, Func<Magic, Action<object, Collider>> pick)

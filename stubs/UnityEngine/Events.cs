@@ -6,16 +6,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>
     /// Two kinds of calls, as in Unity. Persistent calls (what the Inspector stores; the host adds them
     /// with UnityEditor.Events.UnityEventTools) run first, in the order added, optionally with one fixed
     /// argument (bool, int, float, string or an Object) instead of the event's arguments. Runtime
-    /// listeners (AddListener) run after them, in the order added; RemoveListener and
-    /// RemoveAllListeners touch only these. A call whose target is a destroyed Object is skipped; an
+    /// listeners (AddListener) run after them, in the order added. A call whose target is a destroyed Object is skipped; an
     /// exception in one call is logged and the others still run. Instantiate copies both kinds: a call
     /// whose target is an object of the copied hierarchy is rebound to the copy (also runtime
     /// method-group listeners such as `button.onClick.AddListener(panel.Show)`), and so is a persistent
@@ -24,7 +20,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        /// <summary>A stored Inspector call: target and method in `call`; `invoke` passes the fixed argument (null: the event's own arguments).</summary>
+        /// <summary>A stored Inspector call: target and method in `call`; `invoke` calls it with the fixed argument.</summary>
         internal sealed class PersistentCall
         {
             public Delegate call;
@@ -39,12 +35,6 @@ namespace UnityEngine.Events
         internal List<PersistentCall> Persistent => persistentCalls ??= new List<PersistentCall>();
 
         protected void AddCall(Delegate d) { if (d != null) Calls.Add(d); }
-        protected void RemoveCall(Delegate d) => Calls.RemoveAll(c => c.Equals(d));
-        public void RemoveAllListeners() => Calls.Clear();
-        public int GetPersistentEventCount() => Persistent.Count;
-        public Object GetPersistentTarget(int index) => Persistent[index].call.Target as Object;
-        public string GetPersistentMethodName(int index) => Persistent[index].call.Method.Name;
-        internal int ListenerCount => Calls.Count;
 
         internal void AddPersistent(Delegate call, object argument, Action<Delegate, object> invoke)
         {
@@ -62,11 +52,7 @@ namespace UnityEngine.Events
             foreach (PersistentCall p in Persistent.ToArray())
             {
                 if (!Live(p.call)) continue;
-                try
-                {
-                    if (p.invoke != null) p.invoke(p.call, p.argument);
-                    else invoke((T)p.call);
-                }
+                try { p.invoke(p.call, p.argument); }
                 catch (Exception e) { Debug.LogException(e); }
             }
             foreach (Delegate d in Calls.ToArray())
@@ -101,7 +87,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeEach<UnityAction>(a => a());
     }
 
@@ -109,31 +94,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeEach<UnityAction<T0>>(a => a(arg0));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeEach<UnityAction<T0, T1>>(a => a(arg0, arg1));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeEach<UnityAction<T0, T1, T2>>(a => a(arg0, arg1, arg2));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => InvokeEach<UnityAction<T0, T1, T2, T3>>(a => a(arg0, arg1, arg2, arg3));
     }
 }

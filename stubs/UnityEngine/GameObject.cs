@@ -129,8 +129,6 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type)
@@ -146,7 +144,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => CollectInChildren(typeof(T), includeInactive, false).Cast<T>().ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => CollectInChildren(type, includeInactive, false).ToArray();
 
         /// <summary>Depth-first, the object's own components first; inactive objects only when asked.</summary>
         private List<Component> CollectInChildren(Type type, bool includeInactive, bool firstOnly)
@@ -172,7 +169,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
         public Component GetComponentInParent(Type type, bool includeInactive = false)
             => CollectInParent(type, includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => CollectInParent(typeof(T), includeInactive).Cast<T>().ToArray();
 
         /// <summary>This object and its ancestors; like Unity, inactive objects are skipped unless asked.</summary>
         private List<Component> CollectInParent(Type type, bool includeInactive)
@@ -192,7 +188,6 @@ namespace UnityEngine
 
         // ---- finding ----
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
         /// <summary>Active objects of the loaded scenes carrying the tag, in creation order.</summary>
         public static GameObject[] FindGameObjectsWithTag(string tag)

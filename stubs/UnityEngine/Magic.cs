@@ -21,7 +21,7 @@ namespace UnityEngine
         public readonly Action<object> OnPreRender, OnPostRender;
         public readonly Func<object, object> Start;   // returns an IEnumerator when Start is a coroutine
         public readonly Action<object, bool> OnApplicationPause, OnApplicationFocus;
-        public readonly Action<object, Collider> OnTriggerEnter, OnTriggerExit, OnTriggerStay;
+        public readonly Action<object, Collider> OnTriggerEnter;
 
         public static Magic For(Type type) => cache.GetOrAdd(type, t => new Magic(t));
 
@@ -40,8 +40,6 @@ namespace UnityEngine
             OnApplicationPause = Find1<bool>(type, "OnApplicationPause");
             OnApplicationFocus = Find1<bool>(type, "OnApplicationFocus");
             OnTriggerEnter = Find1<Collider>(type, "OnTriggerEnter");
-            OnTriggerExit = Find1<Collider>(type, "OnTriggerExit");
-            OnTriggerStay = Find1<Collider>(type, "OnTriggerStay");
             MethodInfo start = FindMethod(type, "Start", Type.EmptyTypes);
             if (start != null)
             {

@@ -52,7 +52,7 @@ namespace UnityEngine.Networking
     /// </summary>
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
 
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private Dictionary<string, string> responseHeaders;
@@ -69,7 +69,6 @@ namespace UnityEngine.Networking
         }
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) => this.url = url;
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -89,17 +88,11 @@ namespace UnityEngine.Networking
         public bool isHttpError => responseCode >= 400;
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => (ulong)(downloadHandler?.bytes?.Length ?? 0);
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE, new DownloadHandlerBuffer(), null);
 
         public static UnityWebRequest Put(string uri, byte[] bodyData)
             => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
@@ -108,19 +101,8 @@ namespace UnityEngine.Networking
             return r;
         }
 
-        /// <summary>Like Unity: the string is URL-escaped and sent as a form body.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))));
-            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return r;
-        }
-
         public void SetRequestHeader(string name, string value) => headers[name] = value;
         public string GetRequestHeader(string name) => headers.TryGetValue(name, out string v) ? v : null;
-        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -136,10 +118,6 @@ namespace UnityEngine.Networking
             WebRequests.Track(this);
             return operation;
         }
-
-        [Obsolete("Use SendWebRequest.")] public UnityWebRequestAsyncOperation Send() => SendWebRequest();
-
-        public void Abort() { }
         public void Dispose() { }
 
         internal void Complete(Result r)
@@ -234,8 +212,6 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
-
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&",
             fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
@@ -250,18 +226,9 @@ namespace UnityEngine
             request = UnityWebRequest.Get(url);
             request.SendWebRequest();
         }
-
-        public WWW(string url, WWWForm form)
-        {
-            request = UnityWebRequest.Post(url, form);
-            request.SendWebRequest();
-        }
-
-        public string url => request.url;
         public bool isDone => request.isDone;
         public override bool keepWaiting => !request.isDone;
         public float progress => isDone ? 1f : 0f;
-        public byte[] bytes => isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0];
 
         /// <summary>The body ("" while not done or when nothing answered).</summary>
         public string text => isDone ? request.downloadHandler.text : "";
@@ -270,11 +237,6 @@ namespace UnityEngine
         public string error => !isDone ? null
             : request.isNetworkError ? request.error
             : request.isHttpError ? request.error.Substring(request.error.IndexOf(' ') + 1) : null;
-
-        public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
         public void Dispose() => request.Dispose();
     }

@@ -16,8 +16,6 @@ namespace UnityEngine
         public UnityException(string message) : base(message) { }
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     /// <summary>
     /// Base of every engine object. A destroyed object compares equal to null and converts to false
     /// (Unity's "fake null"); `?.` and `??` see the real reference, as in Unity.
@@ -28,7 +26,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly int instanceId = ++nextId;
         [NonSerialized] internal bool destroyed;
         [NonSerialized] private string objectName = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name
         {
@@ -68,13 +65,6 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -88,8 +78,6 @@ namespace UnityEngine
             => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
             => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-            => (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
@@ -98,7 +86,6 @@ namespace UnityEngine
         // ---- Finding (live objects of loaded scenes) ----
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type)
         {
             var result = new List<Object>();

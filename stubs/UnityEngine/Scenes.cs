@@ -21,21 +21,9 @@ namespace UnityEngine.SceneManagement
                 return h == 0 ? null : Engine.Scenes.FirstOrDefault(s => s.handle == h && s.loaded);
             }
         }
-
-        public int handle => handleValue;
         public string name => Data?.name;
         public bool isLoaded => Data != null;
-        public int buildIndex => -1;
-        public string path => Data == null ? "" : "Assets/Scenes/" + Data.name + ".unity";
         public bool IsValid() => Data != null;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData d = Data;
-            return d == null ? new GameObject[0]
-                : Engine.GameObjects.Where(g => !g.destroyed && g.sceneData == d && g.transformComponent.parentTransform == null).ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
         public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
@@ -69,8 +57,6 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount => Engine.Scenes.Count(s => s.loaded && !s.persistent);
 
-        public static Scene GetSceneAt(int index) => new Scene(Engine.Scenes.Where(s => s.loaded && !s.persistent).ElementAt(index).handle);
-
         public static Scene GetActiveScene()
         {
             SceneData a = Engine.ActiveScene;
@@ -99,8 +85,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(new Pending { op = new AsyncOperation(), name = sceneName, mode = mode, immediate = true });
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!Registered(sceneName)) return null;
@@ -108,8 +92,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(p);
             return p.op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {

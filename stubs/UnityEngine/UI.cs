@@ -10,39 +10,24 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public RectTransform rectTransform => (RectTransform)transform;
-        public virtual void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public bool resizeTextForBestFit, supportRichText = true;
-        public TextAnchor alignment;
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         public Sprite sprite;
-        public Sprite overrideSprite;
         public Type type;
-        public FillMethod fillMethod;
         public float fillAmount = 1f;
-        public bool preserveAspect, fillClockwise = true;
-        public void SetNativeSize() { }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -50,9 +35,6 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public Graphic targetGraphic;
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-        public bool IsInteractable() => interactable;
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
     /// <summary>A click (OnPointerClick or Press) invokes onClick while the button is active and interactable.</summary>
@@ -69,17 +51,14 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Setting text fires onValueChanged when it changes; the host fires onEndEdit (or calls EndEdit).</summary>
+    /// <summary>Setting text fires onValueChanged when it changes; the host fires onEndEdit.</summary>
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] private string m_Text = "";
         public int characterLimit;
         public Text textComponent;
-        public Graphic placeholder;
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public string text
@@ -95,9 +74,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetTextWithoutNotify(string value) => m_Text = value ?? "";
-        public void EndEdit() => onEndEdit.Invoke(m_Text);
     }
 
     /// <summary>Setting value (clamped to the options) fires onValueChanged when it changes.</summary>
@@ -110,8 +86,6 @@ namespace UnityEngine.UI
             public Sprite image;
             public OptionData() { }
             public OptionData(string text) => this.text = text;
-            public OptionData(Sprite image) => this.image = image;
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -134,11 +108,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetValueWithoutNotify(int input) { m_Value = input; RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
-        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); }
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
-
         public void RefreshShownValue()
         {
             if (captionText != null) captionText.text = m_Value >= 0 && m_Value < options.Count ? options[m_Value].text : "";
@@ -148,26 +117,14 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-        public RectTransform content, viewport;
-        public bool horizontal = true, vertical = true;
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
-
-        public void StopMovement() { }
+        public RectTransform content;
+        public float horizontalNormalizedPosition;
     }
 
     /// <summary>No layout is computed: rebuilding does nothing (null is accepted).</summary>
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }
