@@ -121,7 +121,7 @@ namespace Tests.InventoryArea
             using var f = new GameFixture();
             // a daily quest to restore the well (quest 6 of the content)
             const string progress0 = "{\"questControllerData\":\"{\\\"progress\\\":0}\",\"questID\":";
-            f.server.Put("player-quests", f.deviceId, "{\"starQuest\":" + progress0 + "50},\"questsData\":[" + progress0 + "6}]}");
+            f.server.Put("player-quests", f.deviceId, "{\"starQuest\":" + progress0 + "50},\"plotQuest\":" + progress0 + "100},\"questsData\":[" + progress0 + "6}]}");
             var d = new InventoryDriver(f);
             d.Grant("Wood", 12);
             d.Grant("Stone", 10);
