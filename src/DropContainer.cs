@@ -24,21 +24,14 @@ public class DropContainer : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds loot from lootItems; ids the storage does not know are skipped. Without lootItems
-    /// the loot set from outside is kept.
+    /// Rebuilds loot from lootItems.
     /// </summary>
-    public void FillLoot()
+    private void FillLoot()
     {
-        if (lootItems == null || lootItems.Count == 0 || itemsStorage == null)
-            return;
-
         loot = new List<InventorySlot>();
         foreach (LootItem entry in lootItems)
         {
-            BaseItemInfo item = itemsStorage.Items.FirstOrDefault(someItem => someItem.Id == entry.itemID);
-            if (item == null || entry.count <= 0)
-                continue;
-
+            BaseItemInfo item = itemsStorage.Items.First(someItem => someItem.Id == entry.itemID);
             InventorySlot slot = NewSlot(loot.Count);
             slot.ItemInfo = item;
             slot.CurrentCount = entry.count;

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sets the player's Animator parameters. The Animator sits on the active model child, which is
-/// chosen at spawn, so it is looked up again whenever the one held is gone or inactive.
+/// Sets the player's Animator parameters, on the model PlayerManager has switched on.
 /// </summary>
 public class PlayerAnimationController : MonoBehaviour
 {
@@ -24,13 +23,12 @@ public class PlayerAnimationController : MonoBehaviour
     private void Awake()
     {
         playerManager = GetComponent<PlayerManager>();
+        animator = GetComponentInChildren<Animator>();
     }
 
     public void SetSpeed(float speed)
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetFloat(currentSpeedFloat, speed);
+        animator.SetFloat(currentSpeedFloat, speed);
     }
 
     /// <summary>
@@ -38,14 +36,8 @@ public class PlayerAnimationController : MonoBehaviour
     /// </summary>
     public void PlayerAttackEnable()
     {
-        Animator a = GetAnimator();
-        if (a == null)
-            return;
-        if (playerManager != null && playerManager.currentPlayerStatsSO != null)
-        {
-            a.SetInteger(attackAnimationInteger, (int)playerManager.currentPlayerStatsSO.attackAnimation);
-        }
-        a.SetTrigger(attackTrigger);
+        animator.SetInteger(attackAnimationInteger, (int)playerManager.currentPlayerStatsSO.attackAnimation);
+        animator.SetTrigger(attackTrigger);
     }
 
     /// <summary>
@@ -53,23 +45,17 @@ public class PlayerAnimationController : MonoBehaviour
     /// </summary>
     public void ChangeSpeed(float speed)
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetFloat(attackSpeedFloat, speed);
+        animator.SetFloat(attackSpeedFloat, speed);
     }
 
     public void HasItemInHandEnable()
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetBool(hasItemInHandBool, true);
+        animator.SetBool(hasItemInHandBool, true);
     }
 
     public void HasItemInHandDisable()
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetBool(hasItemInHandBool, false);
+        animator.SetBool(hasItemInHandBool, false);
     }
 
     /// <summary>
@@ -77,24 +63,11 @@ public class PlayerAnimationController : MonoBehaviour
     /// </summary>
     public void PlayerCollectEnable()
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetTrigger(collectTrigger);
+        animator.SetTrigger(collectTrigger);
     }
 
     public void PlayerDieEnable()
     {
-        Animator a = GetAnimator();
-        if (a != null)
-            a.SetTrigger(playerDieTrigger);
-    }
-
-    private Animator GetAnimator()
-    {
-        if (animator == null || !animator.gameObject.activeInHierarchy)
-        {
-            animator = GetComponentInChildren<Animator>();
-        }
-        return animator;
+        animator.SetTrigger(playerDieTrigger);
     }
 }

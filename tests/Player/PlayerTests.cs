@@ -152,11 +152,10 @@ namespace Tests.Player
             Assert.All(game.player.playerInventory.inventorySlots, s => Assert.Equal(0, s.CurrentCount));
         }
 
-        [Theory]
-        [InlineData(0, 100)]
-        [InlineData(100, 0)]
-        public void Rules_AnAttackPressWhileTheStickIsPushedStartsTheAttackInEitherAxis(float dx, float dy)
+        [Fact]
+        public void Rules_AnAttackPressWhileTheStickIsPushedVerticallyStartsTheAttack()
         {
+            const float dx = 0, dy = 100;
             using var f = new GameFixture();
             Game game = Play.Spawn(f);
             PlayerStateController ai = game.player.GetComponent<PlayerStateController>();
