@@ -52,6 +52,17 @@ namespace Tests.Craft
             return panel;
         }
 
+        /// <summary>Crafts ten ropes (a 100 s craft) from the craft panel, one second in.</summary>
+        internal static Transform CraftTenRopes(Game game)
+        {
+            Give(game, "Fiber", 30);
+            Transform panel = OpenRecipe(game, "Materials", "Rope");
+            for (int i = 1; i < 10; i++) Click(panel, "Details/Counter/Plus");
+            Click(panel, "Details/CraftButton");
+            EngineHost.RunSeconds(1);
+            return panel;
+        }
+
         [Fact]
         public void Job21_ACraftSpendsItsComponentsCountsDownLandsInAReadySlotAndATapMovesItIntoTheInventory()
         {
@@ -95,11 +106,7 @@ namespace Tests.Craft
         {
             using var f = new GameFixture();
             Game game = Boot(f);
-            Give(game, "Fiber", 30);
-            Transform panel = OpenRecipe(game, "Materials", "Rope");
-            for (int i = 1; i < 10; i++) Click(panel, "Details/Counter/Plus");
-            Click(panel, "Details/CraftButton");
-            EngineHost.RunSeconds(1);
+            Transform panel = CraftTenRopes(game);
             ItemInCraft current = Queue(game).craftQueue[0];
             Assert.InRange(current.timeToCraft, 98, 99);
 
@@ -213,11 +220,7 @@ namespace Tests.Craft
         {
             using var f = new GameFixture();
             Game game = Boot(f);
-            Give(game, "Fiber", 30);
-            Transform panel = OpenRecipe(game, "Materials", "Rope");
-            for (int i = 1; i < 10; i++) Click(panel, "Details/Counter/Plus");
-            Click(panel, "Details/CraftButton");
-            EngineHost.RunSeconds(1);
+            CraftTenRopes(game);
             f.SaveByPause();
 
             f.server.ClockOffset = System.TimeSpan.FromSeconds(120);
