@@ -14,7 +14,7 @@ public class BotSpawner : MonoBehaviour
         if (PrefabGameObject == null)
             return;
         for(int i = 0; i < count; i++)
-            Instantiate(PrefabGameObject, transform.position, Quaternion.identity);
+            Instantiate(PrefabGameObject, transform.position, Quaternion.identity, transform);
     }
 
     // Update is called once per frame

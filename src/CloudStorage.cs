@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Granted items that did not fit into the inventory yet. GameManager uploads cloudItems to the
-/// server and downloads them into PlayerPrefs "cloud_storage".
+/// server, downloads them into PlayerPrefs "cloud_storage" and hands them to the inventory when the
+/// player spawns.
 /// </summary>
 [CreateAssetMenu(menuName = "Inventory/Cloud Storage", fileName = "CloudStorage")]
 public class CloudStorage : ScriptableObject

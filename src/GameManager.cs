@@ -422,6 +422,11 @@ public class GameManager : MonoBehaviour
         Instantiate(userInterface);
         playerManager.playerInventory.LoadInventoryData();
         playerManager.playerInventory.LoadEquipmentData();
+        foreach (CloudItem cloudItem in cloudStorage.cloudItems.cloudItems)
+        {
+            playerManager.playerInventory.ComplexAdd(cloudItem);
+        }
+        cloudStorage.cloudItems.cloudItems.RemoveAll(cloudItem => cloudItem.count == 0);
         hideLoadingScreen.Raise();
 
         if (scenesManager.currentScene != scenesManager.globalMapScene)

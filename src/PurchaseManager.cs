@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -6,33 +5,50 @@ using UnityEngine.Purchasing;
 /// Billing, on the GameManager object: registers the shop's products with the store once the
 /// catalog is downloaded, and buys them.
 /// </summary>
-public class PurchaseManager : MonoBehaviour
+public class PurchaseManager : MonoBehaviour, IStoreListener
 {
     public ShopItemStorage shopItemStorage;
 
+    private IStoreController storeController;
+
     public void InitializePurchasing()
     {
-        List<string> productIds = new List<string>();
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
         foreach (ShopItem item in shopItemStorage.items)
         {
-            productIds.Add(item.productId);
+            builder.AddProduct(item.productId, ProductType.Consumable);
         }
-        StandInStore.Initialize(productIds);
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        storeController = controller;
+    }
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("Purchasing is not initialized: " + error);
     }
 
     /// <summary>
-    /// Asks the store for the product; only a paid purchase grants its gold, tech coins or item
-    /// (the item through the ShoppingManager on this object). Returns whether it was paid.
+    /// Asks the store for the product; nothing happens before the store is initialized.
     /// </summary>
-    public bool BuyProduct(string productId)
+    public void BuyProduct(string productId)
     {
-        if (!StandInStore.Purchase(productId))
+        if (storeController != null)
         {
-            Debug.Log("Purchase of " + productId + " is not paid");
-            return false;
+            storeController.InitiatePurchase(productId);
         }
+    }
 
-        ShopItem item = shopItemStorage.items.Find(someItem => someItem.productId == productId);
+    /// <summary>
+    /// A paid purchase grants its gold, tech coins or item (the item through the ShoppingManager
+    /// on this object).
+    /// </summary>
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+    {
+        ShopItem item = shopItemStorage.items.Find(someItem => someItem.productId == e.purchasedProduct.definition.id);
         PlayerStatsSO playerStatsSO = GetComponent<GameManager>().playerStatsSO;
         if (item.goldCoin != 0)
         {
@@ -46,6 +62,11 @@ public class PurchaseManager : MonoBehaviour
         {
             GetComponent<ShoppingManager>().AddReward(item.itemName, true, item.count);
         }
-        return true;
+        return PurchaseProcessingResult.Complete;
+    }
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+    {
+        Debug.Log("Purchase of " + product.definition.id + " failed: " + failureReason);
     }
 }

@@ -45,6 +45,12 @@ public class SettingsController : MonoBehaviour
         // open.
         musicSource = GameObject.FindGameObjectWithTag(musicContainer).GetComponent<MusicSoundManager>();
 
+        SetSoundAndMusicLabels();
+        idText.text = GameObject.FindGameObjectWithTag(gameManagerTag).GetComponent<GameManager>().currentID;
+    }
+
+    private void SetSoundAndMusicLabels()
+    {
         // A missing key means sound is on; the button then offers to turn it off, so its label
         // shows the opposite state.
         if (PlayerPrefs.GetString(soundSetting, string.Empty) == soundOffState)
@@ -63,13 +69,13 @@ public class SettingsController : MonoBehaviour
         {
             musicButtonText.text = localizationDictionary.GetLocalizedValueName(offMusicText, "not localized");
         }
-        idText.text = GameObject.FindGameObjectWithTag(gameManagerTag).GetComponent<GameManager>().currentID;
     }
 
 
     public void LanguageSelect()
     {
         localizationDictionary.LoadLocalizedText((Languages)dropdown.value);
+        SetSoundAndMusicLabels();
 
         // Only components under this object are refreshed here.
         LocalizedUIText[] localizedunisObj = GetComponentsInChildren<LocalizedUIText>();
@@ -80,7 +86,7 @@ public class SettingsController : MonoBehaviour
         foreach (Transform child in transform)
         {
             // Toggling each active child off and on reruns their OnEnable, refreshing text built
-            // there, this controller's own included if it sits beneath itself.
+            // there; this controller's own labels are set above.
             if (child.gameObject.activeInHierarchy == true)
             {
                 child.gameObject.SetActive(false);

@@ -164,7 +164,7 @@ namespace Example
 
         /// <summary>
         /// The shared pop-up's widgets (boot.md J24, J25) in the base's hidden panel: confirm and cancel are
-        /// shown by the opening call. The craft queue, the technologies and the selected item are other areas'
+        /// shown by the opening call; the close (X) button is always there. The craft queue, the technologies and the selected item are other areas'
         /// panels, built before this hook.
         /// </summary>
         private void PopUp(InterfaceController ui, PopUpController p)
@@ -188,6 +188,7 @@ namespace Example
             cancel.SetActive(false);
             p.canselButton = cancel.transform;
             p.cansecButtonText = Make.Text(cancel, "Label");
+            Make.Button(panel, "CloseButton", p.Close);
             p.greenSprite = a.popUpGreen;
             p.yellowSprite = a.popUpYellow;
             p.graySprite = a.popUpGray;

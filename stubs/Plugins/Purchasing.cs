@@ -1,54 +1,118 @@
-// Stand-in for the Unity Purchasing (in-app billing) plug-in, in its namespace UnityEngine.Purchasing.
-// It knows the products it was initialized with and answers every purchase unpaid. Only a test's own
-// call to ApproveNextPurchase makes the next purchase of a known product succeed; there is no key and
-// no other way around.
+// Stand-in for the Unity Purchasing (in-app billing) plug-in, in its namespace UnityEngine.Purchasing:
+// only the types and members the game calls. Initialization succeeds at once with the products it
+// is given. Every purchase ends in OnPurchaseFailed (unpaid); only a test's own call to
+// StandInStore.ApproveNextPurchase sends the next purchase of a known product to ProcessPurchase.
+// There is no key and no other way around.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public static class StandInStore
+    public enum ProductType { Consumable }
+
+    public enum PurchaseProcessingResult { Complete }
+
+    public enum InitializationFailureReason { NoProductsAvailable }
+
+    public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
+
+    public interface IPurchasingModule { }
+
+    public interface IExtensionProvider { }
+
+    public interface IStoreController
     {
-        private static readonly List<string> products = new List<string>();
+        void InitiatePurchase(string productId);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        public static StandardPurchasingModule Instance()
+        {
+            return new StandardPurchasingModule();
+        }
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id)
+        {
+            this.id = id;
+        }
+
+        public string id { get; }
+    }
+
+    public class Product
+    {
+        public Product(string id)
+        {
+            definition = new ProductDefinition(id);
+        }
+
+        public ProductDefinition definition { get; }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<string> productIds = new List<string>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule module)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (!productIds.Contains(id))
+                productIds.Add(id);
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            StandInStore store = new StandInStore(listener, builder.productIds);
+            listener.OnInitialized(store, store);
+        }
+    }
+
+    /// <summary>The stand-in's store: it knows the products it was initialized with and answers unpaid.</summary>
+    public class StandInStore : IStoreController, IExtensionProvider
+    {
         private static bool approveNext;
+
+        private readonly IStoreListener listener;
+        private readonly List<string> products;
 
         static StandInStore()
         {
-            EngineHost.Resetting += Reset;
+            EngineHost.Resetting += () => approveNext = false;
         }
 
-        public static bool IsInitialized { get; private set; }
-
-        public static IReadOnlyList<string> Products
+        internal StandInStore(IStoreListener listener, List<string> products)
         {
-            get { return products; }
-        }
-
-        /// <summary>Registers the products on sale, replacing earlier ones; empty or repeated ids are skipped.</summary>
-        public static void Initialize(IEnumerable<string> productIds)
-        {
-            products.Clear();
-            if (productIds != null)
-            {
-                foreach (string id in productIds)
-                {
-                    if (!string.IsNullOrEmpty(id) && !products.Contains(id))
-                        products.Add(id);
-                }
-            }
-            IsInitialized = true;
-        }
-
-        /// <summary>
-        /// True only when the store is initialized, the product is known and a test armed this
-        /// purchase with ApproveNextPurchase; otherwise the purchase is unpaid.
-        /// </summary>
-        public static bool Purchase(string productId)
-        {
-            if (!IsInitialized || productId == null || !products.Contains(productId))
-                return false;
-            bool paid = approveNext;
-            approveNext = false;
-            return paid;
+            this.listener = listener;
+            this.products = products;
         }
 
         /// <summary>Test hook: the next purchase of a known product is paid.</summary>
@@ -57,12 +121,20 @@ namespace UnityEngine.Purchasing
             approveNext = true;
         }
 
-        /// <summary>Forgets the products and any armed approval (also on EngineHost.Reset).</summary>
-        public static void Reset()
+        public void InitiatePurchase(string productId)
         {
-            products.Clear();
+            Product product = new Product(productId);
+            if (!products.Contains(productId))
+            {
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                return;
+            }
+            bool paid = approveNext;
             approveNext = false;
-            IsInitialized = false;
+            if (paid)
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+            else
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
     }
 }

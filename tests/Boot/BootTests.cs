@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Example;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -25,7 +24,6 @@ namespace Tests.Boot
             Assert.Equal("Wooden sword", game.assets.localizationDictionary.GetLocalizedValueName("Wooden_Sword", "-"));
             Assert.NotEmpty(game.assets.technologiesTree.technologies);
             Assert.NotEmpty(game.assets.plotStorage.quests);
-            Assert.Contains("gold_100", StandInStore.Products);
             Assert.Equal("Bob", game.player.currentPlayerStats.playerName);
             Assert.Equal(77, game.player.currentPlayerStats.goldCoin);
             Assert.Equal(game.scenes.level.mapPoint.transform.position, game.player.transform.position);

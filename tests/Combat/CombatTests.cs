@@ -93,6 +93,12 @@ namespace Tests.Combat
             MobHealth[] spawned = Object.FindObjectsOfType<MobHealth>().Where(m => m.name == "Crab(Clone)").ToArray();
             Assert.Equal(2, spawned.Length);
             Assert.All(spawned, m => Assert.Equal(("CrabGuardIdle", "Enemy"), (State(m), LayerMask.LayerToName(m.gameObject.layer))));
+
+            // They live and go with the spawner's scene: after a second jungle load, two again, in the jungle alone.
+            game.gameManager.LoadingScene(Scenes.Jungle);
+            f.RunUntil(() => !game.spawned, "the loading");
+            f.RunUntil(() => game.spawned, "the second spawn in the jungle");
+            Assert.Equal(new[] { Scenes.Jungle, Scenes.Jungle }, Object.FindObjectsOfType<MobHealth>().Where(m => m.name == "Crab(Clone)").Select(m => m.gameObject.scene.name));
         }
 
         [Fact]

@@ -55,6 +55,7 @@ namespace Tests.Interface
             settings.dropdown.value = (int)Languages.Russian;
             Text title = Part<Text>(game, Prefabs.SettingsPath + "/Title");
             Assert.Equal("Настройки", title.text);
+            Assert.Equal(("Звук: вкл", "Музыка: вкл"), (settings.soundButtonText.text, settings.musicButtonText.text));
 
             settings.inputField.text = "Zed";
             Click(game, Prefabs.SettingsPath + "/ConfirmButton");
@@ -75,11 +76,9 @@ namespace Tests.Interface
         }
 
         [Fact]
-        public void Job32_TheShopAndItsGoldTabShowTheCatalogIsOnSaleAndAPurchaseIsAnsweredUnpaid()
+        public void Job32_TheShopAndItsGoldTabShowAPurchaseIsAnsweredUnpaidAndAnApprovedOneGrantsItsGoldAndItem()
         {
             using GameFixture f = Spawned(out Game game);
-            Assert.Equal(game.assets.shopItemStorage.items.Select(i => i.productId), StandInStore.Products);
-
             Click(game, Prefabs.HudShop);
             Assert.True(game.ui.shopPanel.gameObject.activeInHierarchy);
             Assert.True(Part<SelectedButton>(game, "BackDeffInterface/TopButtons/ShopTab").highlight.activeSelf);
@@ -98,6 +97,12 @@ namespace Tests.Interface
             StandInStore.ApproveNextPurchase();
             Click(game, Prefabs.ShopCoins + "/Buy_gold_100");
             Assert.Equal(177, game.player.currentPlayerStats.goldCoin);
+            Click(game, Prefabs.ShopItemsTab);
+            Click(game, Prefabs.ShopItems + "/Buy_big_bag");
+            Assert.DoesNotContain(game.player.playerInventory.inventorySlots, s => s.ItemInfo?.Name == "Big_Bag");
+            StandInStore.ApproveNextPurchase();
+            Click(game, Prefabs.ShopItems + "/Buy_big_bag");
+            Assert.Contains(game.player.playerInventory.inventorySlots, s => s.ItemInfo?.Name == "Big_Bag");
             NoErrors();
         }
 
@@ -190,7 +195,7 @@ namespace Tests.Interface
         }
 
         [Fact]
-        public void Job35_EachTabShowsItsPanelsAndTheNoSpacePopUpClosesOnConfirm()
+        public void Job35_EachTabShowsItsPanelsAndThePopUpsCloseOnConfirmOrTheirCloseButton()
         {
             using GameFixture f = Spawned(out Game game);
             InterfaceController ui = game.ui;
@@ -214,6 +219,13 @@ namespace Tests.Interface
             Assert.Equal("No space", popUp.transform.Find("Subject").GetComponent<Text>().text);
             Assert.False(popUp.transform.Find("CancelButton").gameObject.activeSelf);
             Click(game, Prefabs.PopUpPath + "/ConfirmButton");
+            Assert.False(popUp.activeSelf);
+
+            // At full power the energy pop-up has neither confirm nor cancel: its close button closes it.
+            Click(game, "MainGameInterface/AddEnergyButton");
+            Assert.True(popUp.activeSelf);
+            Assert.False(popUp.transform.Find("ConfirmButton").gameObject.activeSelf || popUp.transform.Find("CancelButton").gameObject.activeSelf);
+            Click(game, Prefabs.PopUpPath + "/CloseButton");
             Assert.False(popUp.activeSelf);
 
             Assert.EndsWith("fps", ui.transform.Find("FPS").GetComponent<Text>().text);

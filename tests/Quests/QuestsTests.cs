@@ -184,17 +184,17 @@ namespace Tests.Quests
         }
 
         [Fact]
-        public void Job26_CratesAreListedPreviewedAndOpenedByTheRouletteAndAnotherSpinFollowsAnAd()
+        public void Job26_CratesAreListedPreviewedAndOpenedByTheRouletteAnotherSpinFollowsAnAdAndAnItemWithoutRoomArrivesLater()
         {
             using var f = new GameFixture();
             f.SeedPlayer();
-            SeedCrates(f, 2);
+            SeedCrates(f, 3);
             Game game = Boot(f);
             LocalizationDictionary words = game.assets.localizationDictionary;
-            Assert.Equal("2", Ui(game, Prefabs.CrateBadgePath + "/Count").GetComponent<Text>().text);
+            Assert.Equal("3", Ui(game, Prefabs.CrateBadgePath + "/Count").GetComponent<Text>().text);
             AllRewardsDisplayer panel = OpenCrates(game);
             GameObject slot = panel.transform.Find("Crates/Crate0").gameObject;
-            Assert.Equal("2", slot.transform.Find("Count").GetComponent<Text>().text);
+            Assert.Equal("3", slot.transform.Find("Count").GetComponent<Text>().text);
             Assert.True(slot.transform.Find("Highlight").gameObject.activeSelf);
 
             Pointer(slot, ExecuteEvents.pointerDownHandler);   // held: the crate's contents
@@ -215,10 +215,27 @@ namespace Tests.Quests
                 Spin(f, game, button);
                 WonOne(game, before, 1);
             }
+
+            // Won with a full inventory, the item waits in the cloud; once a slot is free it arrives at the next start.
+            BaseItemInfo axe = game.assets.itemsStorage.Items.First(i => i.Name == "Stone_Axe");
+            foreach (InventorySlot full in game.player.playerInventory.inventorySlots.Where(s => s.available))
+                (full.ItemInfo, full.CurrentCount) = (axe, axe.MaxInStack);
+            Dictionary<int, int> axes = Items(game);
+            Spin(f, game, "OpenNextButton");
+            Assert.Equal(axes, Items(game));
             Assert.Equal(0, Crates(game, 1));
             Assert.False(PanelButton(game, "OpenWithAdButton").gameObject.activeSelf);
             Assert.False(PanelButton(game, "OpenButton").interactable);
             Assert.False(Ui(game, Prefabs.CrateBadgePath).activeSelf);
+            CloudItem waiting = Assert.Single(game.assets.cloudStorage.cloudItems.cloudItems);
+            (string name, int count) = (waiting.imageName, waiting.count);
+            game.player.playerInventory.inventorySlots[0].ClearSlot();
+            f.SaveByPause();
+            EngineHost.Quit();
+            game = Boot(f);
+            Assert.Equal(count, Items(game)[game.assets.itemsStorage.Items.First(i => i.Name == name).Id]);
+            f.SaveByPause();
+            Assert.Contains("\"cloudItems\":[]", f.server.Get("cloud-items", f.deviceId));
             NoErrors();
         }
 
