@@ -81,8 +81,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (!productIds.Contains(id))
-                productIds.Add(id);
+            productIds.Add(id);
             return this;
         }
     }
