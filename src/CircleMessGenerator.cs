@@ -92,9 +92,8 @@ public class CircleMessGenerator : MonoBehaviour
 
     public void MinusTen()
     {
-        // Not clamped, so repeated calls can leave the 0..100 range; GenerateCircle clamps the
-        // angle instead.
-        hpPercent -= 10;
+        // Held at 0, so repeated calls give an empty ring.
+        hpPercent = Mathf.Max(hpPercent - 10, 0);
         ShowHP(hpPercent, 100);
 
     }

@@ -341,7 +341,7 @@ public class CraftQueueController : MonoBehaviour
     {
         var www = new WWW(urlString + "time");
         yield return www;
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             // The server returns time as "yyyy-MM-dd HH:mm:ss"; ParseExact throws on any other
             // format.
@@ -350,6 +350,8 @@ public class CraftQueueController : MonoBehaviour
         else
         {
             Debug.Log(www.error);
+            // As with a failed last-time download, local time stands in for the server time.
+            currnetTime = DateTime.Now;
         }
 
         currnetTimeCor = null;
@@ -366,6 +368,7 @@ public class CraftQueueController : MonoBehaviour
         {
             Debug.Log(www.error);
         }
+        www.Dispose();
     }
 
     IEnumerator DownloadLastTime()

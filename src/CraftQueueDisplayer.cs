@@ -35,12 +35,17 @@ public class CraftQueueDisplayer : MonoBehaviour
             queue[i - 1].DisplayItem();
         }
 
-        // Subscribes once in Awake; the displayer is redrawn on every controller change, including
-        // once per second of crafting.
+        // Subscribes once in Awake, until OnDestroy; the displayer is redrawn on every controller
+        // change, including once per second of crafting.
         craftQueue.queueController.OnQueueChanged += OnQueueChanged;
 
         DisplayCurrentItem();
         DisplayOtherItems();
+    }
+
+    private void OnDestroy()
+    {
+        craftQueue.queueController.OnQueueChanged -= OnQueueChanged;
     }
 
     public void OnEnable()

@@ -117,6 +117,8 @@ public class CraftRecipesDisplayer : MonoBehaviour
         RecipeType table = (RecipeType)id;
 
         CearTable();
+        // The old cells go with the table, the selected one too.
+        SelectedRecipe = null;
         storage.LoadData();
         AllRecipes.LoadData();
 

@@ -102,8 +102,8 @@ public class DialogDisplayer : MonoBehaviour
     public void ShowPlayer()
     {
         // Already shown portraits are not animated again, so consecutive phrases from one speaker
-        // do not restart the tween.
-        if (playerImage.gameObject.active)
+        // do not restart the tween. A portrait still sliding out has its bubble off already.
+        if (playerBubble.gameObject.activeSelf)
         {
             return;
         }
@@ -112,6 +112,8 @@ public class DialogDisplayer : MonoBehaviour
         playerImage.gameObject.SetActive(true);
 
         var rect = playerImage.transform as RectTransform;
+        // A hide tween still running would deactivate the portrait when it ends.
+        rect.DOKill();
 
         Debug.Log("Player pos showing at " + -(rect.rect.width + 127));
 
@@ -139,7 +141,7 @@ public class DialogDisplayer : MonoBehaviour
 
     public void ShowOhterSpeaker()
     {
-        if (otherSpeakerImage.gameObject.active)
+        if (otherspeakerBubble.gameObject.activeSelf)
         {
             return;
         }
@@ -148,6 +150,7 @@ public class DialogDisplayer : MonoBehaviour
         otherSpeakerImage.gameObject.SetActive(true);
 
         var rect = otherSpeakerImage.transform as RectTransform;
+        rect.DOKill();
 
         // The other speaker slides to half its width left of the anchor and hides at a full width
         // left.

@@ -69,6 +69,7 @@ public class DisplayWeapon : MonoBehaviour
                     // next tool does not briefly show a stale fill.
                     mainImage.gameObject.SetActive(false);
                     countText.gameObject.SetActive(false);
+                    durability.gameObject.SetActive(false);
                     durability.fillAmount = 1f;
                     break;
                 }

@@ -42,7 +42,8 @@ public class EquipmentDisplayer : MonoBehaviour
 
 	public void OnEnable()
     {
-		// Reads inventorySO.inventory without a null check, unlike DisplayItems.
+		// Skipped until the inventory exists, as in DisplayItems; SetSlots draws once it does.
+		if (inventorySO.inventory == null) { return; }
 		cameraTransform.transform = inventorySO.inventory.transform.Find("InUICamera");
 		inventorySO.inventory.transform.Find("InUICamera").gameObject.SetActive(true);
 		DisplayItems();
@@ -60,6 +61,7 @@ public class EquipmentDisplayer : MonoBehaviour
 
     private void OnDisable()
     {
+		if (inventorySO.inventory == null) { return; }
 		inventorySO.inventory.transform.Find("InUICamera").gameObject.SetActive(false);
 	}
 }

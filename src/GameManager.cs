@@ -255,6 +255,12 @@ public class GameManager : MonoBehaviour
                     ClearPrefs();
                     ChangeScene(scenesManager.promoScene);
                 }
+                else
+                {
+                    showNetworkErrorScreen.Raise();
+                    checkOnline = false;
+                    ChangeScene(scenesManager.networkErrorScene);
+                }
             }
             else
             {
@@ -276,6 +282,9 @@ public class GameManager : MonoBehaviour
             {
                 Debug.Log(www.error);
                 Debug.Log(www.responseCode);
+                showNetworkErrorScreen.Raise();
+                checkOnline = false;
+                ChangeScene(scenesManager.networkErrorScene);
             }
             else
             {
@@ -318,6 +327,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.downloadHandler.text);
         }
+        www.Dispose();
         ChangeScene(scenesManager.homeScene);
     }
 
@@ -591,6 +601,7 @@ public class GameManager : MonoBehaviour
             Debug.Log(www.responseCode);
         }
         
+        www.Dispose();
         uploadPlayer = null;
     }
 
@@ -620,6 +631,7 @@ public class GameManager : MonoBehaviour
             Debug.Log("PlayerRestObject are uploaded successfully");
         }
 
+        www.Dispose();
         uploadPlayerRestObjects = null;
     }
 
@@ -669,6 +681,7 @@ public class GameManager : MonoBehaviour
             Debug.Log(www.responseCode);
         }
 
+        www.Dispose();
         uploadPlayerQuests = null;
     }
 
@@ -701,6 +714,7 @@ public class GameManager : MonoBehaviour
             Debug.Log("Player Rewards DEOSNT Uploaded successfully");
         }
 
+        www.Dispose();
         uploadPlayerRewards = null;
     }
 
@@ -757,6 +771,7 @@ public class GameManager : MonoBehaviour
             Debug.Log(www.responseCode);
         }
 
+        www.Dispose();
         uploadPlayerTech = null;
     }
 
@@ -784,6 +799,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error + " " + www.responseCode);
         }
+        www.Dispose();
         uploadInventory = null;
     }
 
@@ -811,6 +827,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error + " " + www.responseCode);
         }
+        www.Dispose();
         uploadEquipment = null;
     }
 
@@ -830,6 +847,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error + " " + www.responseCode);
         }
+        www.Dispose();
         uploadCraftQueue = null;
     }
 
@@ -869,6 +887,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error + " " + www.responseCode);
         }
+        www.Dispose();
         uploadPlayerChest = null;
     }
 
@@ -897,6 +916,7 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error + " " + www.responseCode);
         }
+        www.Dispose();
         uploadReadyItems = null;
     }
 
@@ -920,6 +940,7 @@ public class GameManager : MonoBehaviour
             Debug.Log(www.uploadHandler.data);
         }
 
+        www.Dispose();
         uploadPlayerCloud = null;
     }
 
@@ -1177,7 +1198,7 @@ public class GameManager : MonoBehaviour
     {
         var www = new WWW(webAddress + "version");
         yield return www;
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             if (www.text == Application.version)
             {
@@ -1202,7 +1223,10 @@ public class GameManager : MonoBehaviour
         else
         {
             Debug.Log(www.error);
+            showNetworkErrorScreen.Raise();
+            ChangeScene(scenesManager.networkErrorScene);
         }
+        www.Dispose();
     }
 
     private IEnumerator DownloadStartingInfo()

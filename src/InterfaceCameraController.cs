@@ -26,8 +26,8 @@ public class InterfaceCameraController : MonoBehaviour
         } 
     }
     private void OnDisable() {
-        // Camera.current is null outside rendering, so this restore step does not always run.
-        if (Camera.current != null) {
+        // Restores the main camera, unless it is already gone.
+        if (GameObject.FindGameObjectWithTag(tagMainCamera) != null) {
             Camera cam = GameObject.FindGameObjectWithTag(tagMainCamera).GetComponent<Camera>();
             cam.cullingMask = -1;
             // The mask is left with only the UI layer after this.

@@ -131,8 +131,8 @@ public class InterfaceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Death screen: hides the main HUD, the close button and the top bar so the player cannot
-    /// navigate away from it.
+    /// Death screen: hides the main HUD, the open panels, the close button and the top bar so the
+    /// player cannot navigate away from it.
     /// </summary>
     public void ShowDieScreen()
     {
@@ -143,12 +143,12 @@ public class InterfaceController : MonoBehaviour
         equipment.gameObject.SetActive(false);
         inventory.gameObject.SetActive(false);
         box.gameObject.SetActive(false);
-        // Rebuilds the layout of the text row before the new message is assigned, so the rebuild
-        // reflects the previous text rather than this one.
-        LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)dieTextString);
+        restorableObject.gameObject.SetActive(false);
         // Message is the localized suffix key, a space, the localized killer name and "!"; either
         // lookup falls back to "not localized" when the key is missing.
         dieText.text = localizationDictionary.GetLocalizedValueName(dieSuffix, "not localized") + " " + localizationDictionary.GetLocalizedValueName(playerStatsSO.playerManager.killer, "not localized") +"!";
+        // Rebuilds the layout of the text row once the new message is assigned.
+        LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)dieTextString);
         CraftPannel.gameObject.SetActive(false);
         deathScreen.gameObject.SetActive(true);
         technologiesPanel.gameObject.SetActive(false);

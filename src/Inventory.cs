@@ -135,9 +135,9 @@ public class Inventory : MonoBehaviour
 
             if (allSlotsData.slotsData.Length > 0)
             {
-                // Reads slotsData[i] once for every slot in inventorySlots, so a saved array
-                // shorter than MaxInventorySize throws here.
-                for (int i = 0; i < inventorySlots.Count; i++)
+                // Reads slotsData[i] for every slot that the save holds; slots past a shorter
+                // save stay empty.
+                for (int i = 0; i < inventorySlots.Count && i < allSlotsData.slotsData.Length; i++)
                 {
                     inventorySlots[i] = JsonUtility.FromJson<InventorySlot>(allSlotsData.slotsData[i].slotInfo);
                     BaseItemInfo Bloot = ItemsStorage.Items.FirstOrDefault(item => item.Id == allSlotsData.slotsData[i].itemID);
@@ -382,16 +382,15 @@ public class Inventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Positive: opens the slots from defaultInventorySize up to defaultInventorySize + extraSize.
-    /// Negative: lowers AvailableInventorySize and closes every slot from the new size minus one
-    /// down to defaultInventorySize.
+    /// Positive: opens the extraSize slots after the ones already available.
+    /// Negative: lowers AvailableInventorySize and closes the extraSize slots from the new size up.
     /// </summary>
     public void ChangeSize(int extraSize, bool isPositive)
     {
         if (isPositive) //add extra slot
         {
             AvailableInventorySize = AvailableInventorySize + extraSize;
-            for (int i = defaultInventorySize; i < (defaultInventorySize + extraSize); i++)
+            for (int i = AvailableInventorySize - extraSize; i < AvailableInventorySize; i++)
             {
                 inventorySlots[i].available = true;
             }
@@ -399,7 +398,7 @@ public class Inventory : MonoBehaviour
         else //decrease extra slot
         {
             AvailableInventorySize = AvailableInventorySize - extraSize;
-            for (int i = AvailableInventorySize - 1; i >= defaultInventorySize; i--)
+            for (int i = AvailableInventorySize + extraSize - 1; i >= AvailableInventorySize; i--)
             {
                 inventorySlots[i].available = false;
             }
@@ -630,11 +629,12 @@ public class Inventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Death wipes all equipment and slots and leaves only the default slots open. The attack
-    /// animation is reset to bare hands.
+    /// Death wipes all equipment and slots and leaves only the default slots open; the worn items'
+    /// stats are removed and their models hidden first. The attack animation is reset to bare hands.
     /// </summary>
     public void OnDie()
     {
+        EquipmentSlots.ForEach(UnequipItem);
         InitEquipmentSlots();
         for (int i = 0; i < EquipmentSlots.Count; i++)
         {
@@ -949,8 +949,8 @@ public class Inventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes stats and hides only the first matching model, unlike EquipItem, which shows all
-    /// matches.
+    /// Removes stats and hides every child model whose name matches the item name, as EquipItem
+    /// shows them.
     /// </summary>
     public void UnequipItem(InventorySlot incomingSlot)
     {
@@ -965,7 +965,6 @@ public class Inventory : MonoBehaviour
             if (result != null)
             {
                 result.gameObject.SetActive(false);
-                return;
             }
         }
     }

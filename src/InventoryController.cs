@@ -16,9 +16,9 @@ public static class InventoryController
 		{
 			AllSlotData allSlot = JsonUtility.FromJson<AllSlotData>(inventory); // Создаем объект AllSlotData из полученной строки Json
 
-			// Saved slots overwrite the fresh ones by position; more saved entries than maxSize
-			// would run past the list.
-			for (int i = 0; i < allSlot.slotsData.Length; i++)
+			// Saved slots overwrite the fresh ones by position; saved entries past maxSize are
+			// dropped.
+			for (int i = 0; i < allSlot.slotsData.Length && i < newInventory.Count; i++)
 			{
 				// The deserialized slot replaces the InitInventorySlots one, so its Index and
 				// SlotType come from the saved data.

@@ -36,6 +36,8 @@ public class ItemsInCrateDisplayer : MonoBehaviour
 
     public void ShowDisplayer()
     {        
+        // A hide fade still running would take the alpha back to zero.
+        canvasGroup.DOKill();
         canvasGroup.alpha = 1f;
     }
 

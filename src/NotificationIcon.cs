@@ -14,9 +14,14 @@ public class NotificationIcon : MonoBehaviour
         OnChange();
     }
 
+    private void OnDestroy()
+    {
+        craft.queueController.OnQueueChanged -= OnChange;
+    }
+
     /// <summary>
     /// Counts the ready slots that hold an item and hides this object at zero. The queue
-    /// subscription stays, so it can reappear.
+    /// subscription stays until OnDestroy, so it can reappear.
     /// </summary>
     public void OnChange()
     {

@@ -80,6 +80,17 @@ public class NotificationSystem : MonoBehaviour
     private Sprite currentSprite;
 
     private bool isSprited;
+
+    /// <summary>
+    /// The re-arming coroutines stop when this object is disabled, so the flags are re-armed here.
+    /// </summary>
+    private void OnEnable()
+    {
+        canPullMessageNoEnoughtInstrument = true;
+        canPullMessageNoAmmo = true;
+        canPullMessageNoSpaceInInventory = true;
+    }
+
     /// <summary>
     /// Time.deltaTime inside FixedUpdate returns the fixed step, so the timer advances by one fixed
     /// step per call.
@@ -244,7 +255,7 @@ public class NotificationSystem : MonoBehaviour
 
     /// <summary>
     /// Re-arms the tool notice after timerNoEnoughtInstrument seconds; the coroutines stop if this
-    /// object is disabled, leaving their flag false.
+    /// object is disabled, and OnEnable re-arms their flags.
     /// </summary>
     IEnumerator MessageNoInstrumentTimerCoroutine()
     {

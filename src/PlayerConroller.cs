@@ -147,14 +147,14 @@ public class PlayerConroller : MonoBehaviour
 
 
     /// <summary>
-    /// Re-aims at the moving target every 0.2 seconds until inside attack distance, then flags
-    /// attack and stops.
+    /// Re-aims at the moving target every 0.2 seconds until inside attack distance or until the
+    /// target is destroyed, then flags attack and stops.
     /// </summary>
     private IEnumerator CountinuesMovingToTarget(Transform target)
     {
         if (target != null)
         {
-            while (Vector3.Distance(transform.position, target.position) >= playerManager.currentPlayerStats.playerCurrentAttackDistance)
+            while (target != null && Vector3.Distance(transform.position, target.position) >= playerManager.currentPlayerStats.playerCurrentAttackDistance)
             {
                 navMeshAgent.destination = target.position;
                 

@@ -35,6 +35,9 @@ public class PlayerDecrements : MonoBehaviour
         satietyDamage = PlayerStats.playerBase.satietyDamage;
         thirstDecreaseTimer = PlayerStats.playerBase.thirstDecreaseTimer;
         thirstDamage = PlayerStats.playerBase.thirstDamage;
+        // A tick stopped by disabling leaves its flag false, so both flags are re-armed here.
+        canSatietyDecrease = true;
+        canThirstDecrease = true;
     }
 
     private void Update()

@@ -485,9 +485,13 @@ public class PlayerQuestsController : MonoBehaviour
                                                     && q.level < playerLevel + 5
                                                     && q.level > playerLevel - 5).ToList();
 
-            // Progress resets to 0 together with the new quest.
+            // Progress resets to 0 together with the new quest; with no quest left to roll, the
+            // slot is dropped.
             quest.ClearQuest();
-            quest.quest = quests[UnityEngine.Random.Range(0, quests.Count)];
+            if (quests.Count > 0)
+                quest.quest = quests[UnityEngine.Random.Range(0, quests.Count)];
+            else
+                this.quests.Remove(quest);
         }
         // The new quest may already be satisfied by world state, so check it straight away.
         CheckReadyOrLearnedBuilds();
@@ -526,7 +530,7 @@ public class PlayerQuestsController : MonoBehaviour
 
     /// <summary>
     /// Rerolls a slot in place and resets its progress; quests in other slots and the current one
-    /// are excluded.
+    /// are excluded. With no other quest to roll, the slot keeps its quest.
     /// </summary>
     public void ChangeQuest(QuestController quest)
     {
@@ -538,6 +542,7 @@ public class PlayerQuestsController : MonoBehaviour
                                                             && quests.TrueForAll(someController => someController.quest.questID != q.questID)
                                                             && q.level < playerLevel + 5
                                                             && q.level > playerLevel - 5).ToList();
+        if (allQuests.Count == 0) return;
 
         quest.ClearQuest();
         quest.quest = allQuests[UnityEngine.Random.Range(0, allQuests.Count)];

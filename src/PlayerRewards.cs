@@ -63,9 +63,9 @@ public class PlayerRewards : MonoBehaviour
     }
 
     /// <summary>
-    /// With no save, there is one zero-count entry per storage reward. With a save, entries are
-    /// restored by position, up to the current storage size; chest IDs missing from storage leave a
-    /// null reward.
+    /// With no save, there is one zero-count entry per storage reward. With a save, each storage
+    /// reward takes the count saved under its chest ID, or 0; saved IDs missing from storage are
+    /// dropped.
     /// </summary>
     public void LoadData()
     {
@@ -90,16 +90,9 @@ public class PlayerRewards : MonoBehaviour
             for (int i = 0; i < rewardsStorage.rewards.Count; i++)
             {
                 rewards.Add(new RewardController());
-                if (i < data.allChestDatas.Count)
-                {
-                    rewards[i].count = data.allChestDatas[i].count;
-                    rewards[i].reward = rewardsStorage.rewards.FirstOrDefault(rew => rew.id == data.allChestDatas[i].chestID);
-                }
-                else
-                {
-                    rewards[i].count = 0;
-                    rewards[i].reward = rewardsStorage.rewards[i];
-                }
+                ChestData saved = data.allChestDatas.FirstOrDefault(chest => chest.chestID == rewardsStorage.rewards[i].id);
+                rewards[i].count = saved != null ? saved.count : 0;
+                rewards[i].reward = rewardsStorage.rewards[i];
             }
         }
         // Sorted by chest type so that display order does not depend on save order.

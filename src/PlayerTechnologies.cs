@@ -103,14 +103,14 @@ public class PlayerTechnologies : MonoBehaviour {
             SavePlayerTechnologies();
         }
 
-        // On resume the local clock is not trusted; server time is re-fetched before the timer
-        // resumes.
+        // On resume the local clock is not trusted; the start and server times are re-fetched
+        // before the timer resumes.
         if (!pause)
         {
             Debug.Log("not pause");
             if(playerTechnologies.inBuilding)
             {
-                StartCoroutine(GetTime());
+                StartCoroutine(GetStartBuilding());
             }
         }
     }
@@ -143,8 +143,14 @@ public class PlayerTechnologies : MonoBehaviour {
         }
         else
         {         
-            // Loading replaces the whole object, including any googleID set elsewhere.
+            // Loading replaces the whole object, including any googleID set elsewhere; tree
+            // technologies that the save lacks are added in their default state.
             playerTechnologies = PlayerTechnologiesList.CreateFromJson(PlayerPrefs.GetString(playerTechKey, String.Empty));
+            foreach (var t in technologiesTree.technologies)
+            {
+                if (!playerTechnologies.playerTechList.Any(someItem => someItem.id == t.id))
+                    playerTechnologies.playerTechList.Add(new CurrentPlayerTechnology(t.id));
+            }
         }
     }
 
@@ -297,10 +303,9 @@ public class PlayerTechnologies : MonoBehaviour {
         else
         {
             playerTechnologies.timeStartBuilding = DateTime.ParseExact(www.downloadHandler.text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            // Only a start time from the server lets the countdown resume.
+            StartCoroutine(GetTime());
         }
-        // Runs even on failure, so the countdown may resume against a start time from the loaded
-        // data.
-        StartCoroutine(GetTime());    
     }
 
     IEnumerator GetTime()
@@ -309,7 +314,7 @@ public class PlayerTechnologies : MonoBehaviour {
 
         yield return www;
 
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             // Server time seeds the local clock, which Update then advances by frame time.
             currentTimer = DateTime.ParseExact(www.text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);

@@ -199,10 +199,12 @@ public class QuestsControllerDisplayer : MonoBehaviour
     }
     
     /// <summary>
-    /// Any quest change redraws every displayer, not only the one that changed.
+    /// Any quest change redraws every displayer, not only the one that changed; rows that removed
+    /// themselves are dropped from the list first.
     /// </summary>
     public void OnQuestChange(object sender, EventArgs args)
     {
+        displayers.RemoveAll(displayer => displayer == null);
         for (int i = 0; i < displayers.Count; i++)
         {
             displayers[i].DisplayQuest();

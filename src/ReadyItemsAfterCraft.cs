@@ -35,6 +35,11 @@ public class ReadyItemsAfterCraft : MonoBehaviour
 
         craftQueue.queueController.OnQueueChanged += OnEnable;
     }
+
+    private void OnDestroy()
+    {
+        craftQueue.queueController.OnQueueChanged -= OnEnable;
+    }
    
     public void OnEnable()
     {

@@ -52,8 +52,8 @@ public class RecipesStorage : ScriptableObject
     }
 
     /// <summary>
-    /// Rebuilds Recipes from the stored entries, skipping those with an empty type or data. A type
-    /// name that no longer resolves gives null from Type.GetType.
+    /// Rebuilds Recipes from the stored entries, skipping those with an empty type or data, or a
+    /// type name that no longer resolves.
     /// </summary>
     public void LoadData()
     {
@@ -64,6 +64,7 @@ public class RecipesStorage : ScriptableObject
             if (!recipeData.IsValid()) continue;
 
             Type type = Type.GetType(recipeData.Type);
+            if (type == null) continue;
             CraftRecipe recipe = (CraftRecipe)Activator.CreateInstance(type);
 
             JsonUtility.FromJsonOverwrite(recipeData.Data, recipe);

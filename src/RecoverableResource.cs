@@ -17,9 +17,8 @@ public class RecoverableResource : MonoBehaviour
 
     private void OnEnable()
     {
-        // The key joins scene, name and position without separators, so x=1,y=23 and x=12,y=3 give
-        // the same key.
-        nameSave = $"{gameObject.scene.name}" + "_" + name + "_" + $"{transform.position.x}" + $"{transform.position.y}" + $"{transform.position.z}";
+        // The key joins scene, name and position, each part set off by "_".
+        nameSave = $"{gameObject.scene.name}" + "_" + name + "_" + $"{transform.position.x}" + "_" + $"{transform.position.y}" + "_" + $"{transform.position.z}";
         this.time1 = new SaveLoadResource().LoadResourceTimer(nameSave, System.TimeSpan.FromSeconds(timer));
         time2 = System.DateTime.Now;
         // Shows the resource right away if the saved timer has already passed.

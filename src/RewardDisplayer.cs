@@ -50,7 +50,9 @@ public class RewardDisplayer : MonoBehaviour, IPointerClickHandler, IPointerDown
 			return;
 		}
 		
-		// A crate with zero count stays visible at half opacity without a count.
+		// The image hidden for an empty slot shows again. A crate with zero count stays visible at
+		// half opacity without a count.
+		mainImage.gameObject.SetActive(true);
 		if (rewardController.count > 0)
 		{
 			mainImage.sprite = getBoxSprite.Invoke(rewardController.reward.id);

@@ -38,9 +38,9 @@ public class StarQuestDisplayer : MonoBehaviour, IPointerClickHandler
 
     public void DisplayQuest()
     {
-        // Drawing is skipped until getSpriteEvent has a subscriber, though the other delegates are
-        // the ones called.
-        if (quest.quest == null || getSpriteEvent == null)
+        // Drawing is skipped until every delegate that it calls has a subscriber.
+        if (quest.quest == null || getBoxSpriteEvent == null || getHighlightSpriteEvent == null
+            || getlocalizedName == null || getlocalizedDesc == null)
         {
             return;
         }

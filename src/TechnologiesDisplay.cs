@@ -143,12 +143,12 @@ public class TechnologiesDisplay : MonoBehaviour
         List<int> allTechCount = new List<int>();
         List<int> allBuildTechCount = new List<int>();
 
-        // Lists filled in this loop stay index-aligned with onlyActualTech only when every type
-        // adds exactly one recipe; a type with no technologies or with every one built still adds
-        // counts but no recipe, which shifts later cards to the wrong star counts.
+        // Lists filled in this loop stay index-aligned with onlyActualTech: every type with
+        // technologies adds exactly one recipe, and a type with none adds nothing.
         foreach (TechnologyType type in Enum.GetValues(typeof(TechnologyType)))
         {
             List<Technology> technologiesOneType = technologiesTree.technologies.Where(someTech => someTech.technologyType == type).ToList();
+            if (technologiesOneType.Count == 0) continue;
             int lastIDinThisType = 0;
             List<CraftRecipe> allTechRecipesOneType = new List<CraftRecipe>();
 

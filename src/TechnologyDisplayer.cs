@@ -65,15 +65,13 @@ public class TechnologyDisplayer : MonoBehaviour, IPointerClickHandler
             NotificationImage.gameObject.SetActive(true);
             NotificationImage.color = new Color(0, 0, 0, 0f);
             notificationText.gameObject.SetActive(false);
-            // The counts are applied crosswise: allStar lights build star images and buildStar
-            // lights all-star images.
             for (int i = 0; i < allStar; i++)
             {
-                buildStarImages[i].gameObject.SetActive(true);
+                allStarImages[i].gameObject.SetActive(true);
             }
             for (int i = 0; i < buildStar; i++)
             {
-                allStarImages[i].gameObject.SetActive(true);
+                buildStarImages[i].gameObject.SetActive(true);
             }
         }
     }

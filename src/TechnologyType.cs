@@ -1,5 +1,5 @@
 /// <summary>
-/// Branches of the technology tree; every branch needs at least one technology in the content.
+/// Branches of the technology tree.
 /// </summary>
 public enum TechnologyType
 {

@@ -111,12 +111,12 @@ public class TravelController : MonoBehaviour
             lastSaveTimeCoroutine = StartCoroutine(LastSaveTimeCoroutine());
         }
 
-        // On resume during a trip the server time is fetched again, because local frame time
-        // stopped while paused.
+        // On resume during a trip the start and server times are fetched again, because local
+        // frame time stopped while paused.
         if (!pause)
             if (playerStatsSO.playerManager.currentPlayerStats.inWalking)
             {
-                StartCoroutine(GetTime());
+                StartCoroutine(GetStartTravelingTime());
             }
     }
 
@@ -177,8 +177,7 @@ public class TravelController : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        // A failed WWW still counts as done, so errors reach the parse instead of the else branch.
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             nowTime = DateTime.ParseExact(www.text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             AddPowerPoint();
@@ -284,11 +283,9 @@ public class TravelController : MonoBehaviour
         else
         {
             timeStartTraveling = DateTime.ParseExact(unityWebRequest.downloadHandler.text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            // Only a start time from the server lets the trip timer resume.
+            StartCoroutine(GetTime());
         }
-
-        // Server time is fetched even when the start time request fails, so an old start time may
-        // be used.
-        StartCoroutine(GetTime());
     }
 
     IEnumerator GetTime()
@@ -297,7 +294,7 @@ public class TravelController : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             currentTimer = DateTime.ParseExact(www.text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 

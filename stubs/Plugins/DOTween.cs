@@ -2,9 +2,9 @@
 // value linearly over its duration on the simulated clock (Time.deltaTime, one step per frame), then
 // fires OnComplete and OnKill. A Sequence plays its appended tweens one after another; SetLoops(n)
 // plays a tween or sequence n times (-1: forever). A tween whose target object was destroyed is
-// killed (OnKill fires, OnComplete does not). The frames come from a hidden runner component on a
-// GameObject of the active scene, made on first use and made again while tweens play if it was
-// destroyed. EngineHost.Reset drops every tween without callbacks.
+// killed (OnKill fires, OnComplete does not), as are a target's tweens on DOKill. The frames come
+// from a hidden runner component on a GameObject of the active scene, made on first use and made
+// again while tweens play if it was destroyed. EngineHost.Reset drops every tween without callbacks.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -109,7 +109,7 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
-        private readonly UnityEngine.Object target;
+        internal readonly UnityEngine.Object target;
         private readonly float duration;
         private readonly Action capture;
         private readonly Action<float> apply;
@@ -278,6 +278,17 @@ namespace DG.Tweening
             tweens.Remove(tween);
         }
 
+        internal static int Kill(UnityEngine.Object target, bool complete)
+        {
+            Tween[] ofTarget = tweens.FindAll(t => t is Tweener tweener && tweener.target == target).ToArray();
+            foreach (Tween t in ofTarget)
+            {
+                t.Kill(complete);
+                tweens.Remove(t);
+            }
+            return ofTarget.Length;
+        }
+
         private static void EnsureRunner()
         {
             // The runner lives in the active scene; when that scene is unloaded a new one takes over
@@ -341,6 +352,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             Vector3 start = Vector3.one;
