@@ -116,6 +116,14 @@ namespace Tests.Boot
             Assert.Equal(("Stone", 5), (chestSlot.ItemName, chestSlot.CurrentCount));
             InventorySlot wellSlot = game.scenes.level.well.TopItems[0];
             Assert.Equal(("Wood", 8), (wellSlot.ItemName, wellSlot.CurrentCount));
+
+            // A save with fewer entries than the inventory has slots (made before it grew) loads too.
+            AllSlotData saved = JsonUtility.FromJson<AllSlotData>(f.server.Get("inventory", f.deviceId));
+            saved.slotsData = saved.slotsData.Take(Inventory.defaultInventorySize).ToArray();
+            f.server.Put("inventory", f.deviceId, JsonUtility.ToJson(saved));
+            game = f.Start();
+            f.RunUntilSpawned();
+            Assert.Equal(2, game.player.playerInventory.inventorySlots.Where(s => s.ItemName == "Coconut").Sum(s => s.CurrentCount));
         }
 
         [Theory]

@@ -130,13 +130,18 @@ namespace Tests.Craft
         public void Job23_ATechnologyLearnedForTechCoinsBuildsOnTheServerTimerAndItsBuildingStandsAtHomeAlsoAfterARestart()
         {
             using var f = new GameFixture();
+            // Saved while the tree held one technology: the three added since are not learned.
+            f.server.Put("tech-list", f.deviceId, "{\"googleID\":\"" + f.deviceId + "\",\"playerTechList\":[{\"id\":101,\"technologyState\":0}]}");
             Game game = Boot(f);
+            Assert.Equal(TechnologyState.NotLearned, game.player.GetComponent<PlayerTechnologies>().StateTechnology(104));
             Give(game, "Wood", 5);
             Give(game, "Stone", 5);
             game.ui.ShowTechPannel();
             Transform panel = game.ui.technologiesPanel;
             TechnologyDisplayer card = Part(panel, "Cards/Content").GetComponentInChildren<TechnologyDisplayer>();
             Assert.Equal(101, card.recipe.ItemID);
+            // The branch's four technologies as stars, none built yet.
+            Assert.Equal((4, 0), (card.allStarImages.Count(s => s.gameObject.activeSelf), card.buildStarImages.Count(s => s.gameObject.activeSelf)));
             Press(card.gameObject, ExecuteEvents.pointerClickHandler);
             Assert.False(ButtonAt(panel, "Details/BuildButton").interactable);
 
@@ -229,6 +234,12 @@ namespace Tests.Craft
             f.RunUntil(() => Queue(game).readyItems[0].ItemName == "Rope", "the rope finished while away", 40);
             Assert.Equal(10, Queue(game).readyItems[0].CurrentCount);
             Assert.Equal(-1, Queue(game).craftQueue[0].itemID);
+
+            // Resumed with no network: the time requests fail without an error.
+            f.server.Stop();
+            f.SaveByPause();
+            EngineHost.RunSeconds(1);
+            Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Error:"));
         }
 
         [Fact]

@@ -74,6 +74,9 @@ namespace Tests.Map
             Assert.Equal(Scenes.Jungle, fx.game.player.currentPlayerStats.fromIsland);
             Assert.False(mapPart("TimerTravelPanel").gameObject.activeSelf);
             Click(button("BottomButton"));
+            Camera camera = Camera.main;
+            fx.RunUntil(() => fx.game.ui == null, "the map's interface gone");   // out of map mode while loading
+            Assert.Equal(1 << LayerMask.NameToLayer("UI"), camera.cullingMask);
             fx.RunUntil(() => fx.game.IsLoaded(Scenes.Jungle) && fx.game.spawned, "landed in the jungle");
             Assert.Equal(fx.game.scenes.level.mapPoint.transform.position, fx.game.player.transform.position);
         }
@@ -136,6 +139,15 @@ namespace Tests.Map
             Assert.True(mapPart("TimerTravelPanel").gameObject.activeSelf);
             Assert.True(mapPart("Islands/" + Scenes.Jungle + "/Marker").gameObject.activeSelf);
             Assert.NotNull(mapPart("Paths/" + Scenes.Home + " _-_ " + Scenes.Jungle).GetComponentInChildren<Canvas>());
+
+            // Resumed with no network: the time requests fail without an error and the trip goes on.
+            fx.server.Stop();
+            fx.SaveByPause();
+            float left = travel.timeToArrive;
+            EngineHost.RunSeconds(2);
+            Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Error:"));
+            Assert.True(travel.timeToArrive < left);
+            fx.server.Start(new Uri(fx.server.Url).Port);
             RunUntilArrived();
             Assert.Equal(Scenes.Jungle, fx.game.player.currentPlayerStats.fromIsland);
         }

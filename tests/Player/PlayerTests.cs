@@ -127,8 +127,10 @@ namespace Tests.Player
             using var f = new GameFixture();
             Game game = Play.Spawn(f, Scenes.Jungle);
             game.gameManager.GetComponent<ShoppingManager>().AddReward("Wood", true, 5);
+            game.ui.ShowRestorableObject();
             game.assets.playerStatsSO.TakeDamage(1000, "Crab");
             Assert.True(game.ui.deathScreen.gameObject.activeSelf);
+            Assert.False(game.ui.restorableObject.gameObject.activeSelf);
             Assert.Equal("Killed by: Crab!", game.ui.dieText.text);
             EngineHost.Frame();
             Assert.Equal("Death", game.player.GetComponentInChildren<Animator>().currentState.name);
@@ -141,10 +143,15 @@ namespace Tests.Player
             Assert.Equal((50, 50, 50, 50), (stats.playerCurrentHP, stats.playerCurrentSatiety, stats.playerCurrentThirst, stats.playerCurrentPower));
             Assert.Equal(5, game.player.playerInventory.inventorySlots.Where(s => s.ItemName == "Wood").Sum(s => s.CurrentCount));
 
+            PlayerManager dead = game.player;
+            int bare = stats.playerCurrentArmor;
+            dead.playerInventory.AddItemToEquipmentByID(20);   // Straw_Hat: armour 1
             game.assets.playerStatsSO.TakeDamage(1000, "Thirst");
             Assert.Equal("Killed by: thirst!", game.ui.dieText.text);
             EngineHost.Frame();
             GameFixture.Click(Play.Ui(game, "RebornButton").GetComponent<Button>());
+            Assert.Equal(bare, dead.currentPlayerStats.playerCurrentArmor);   // the lost hat's armour and model go with it
+            Assert.DoesNotContain(dead.GetComponentsInChildren<Transform>(), t => t.name == "Straw_Hat");
             f.RunUntil(() => game.currentScene == Scenes.Home && game.spawned, "the reborn at home");
             stats = game.player.currentPlayerStats;
             Assert.Equal(game.scenes.level.rebornPoint.transform.position, game.player.transform.position);

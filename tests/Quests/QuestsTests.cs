@@ -136,6 +136,18 @@ namespace Tests.Quests
             Assert.IsType<StarPointsQuest>(quests.starQuest.quest);
             Assert.Equal("0/" + quests.starQuest.quest.countToDo, Label(rows[0], "ProgressText").text);
             Assert.Equal("2", Ui(game, Prefabs.CrateBadgePath + "/Count").GetComponent<Text>().text);
+
+            // At level 10 no unused daily quest is near: a claimed quest's slot and row go, one claim after another.
+            game.player.currentPlayerStats.playerCurrentLevel = 10;
+            quests.quests[1].progress = quests.quests[1].quest.countToDo;
+            quests.quests[2].progress = quests.quests[2].quest.countToDo;
+            Tap(rows[3]);
+            EngineHost.Frame();
+            Tap(rows[4]);
+            EngineHost.Frame();
+            Assert.Equal(fresh, Assert.Single(quests.quests).QuestID);
+            Assert.Equal(3, Rows(game).Count);
+            Assert.Equal(3, Crates(game, 1));
             NoErrors();
         }
 
@@ -156,7 +168,9 @@ namespace Tests.Quests
             GameFixture.Click(next);
             Assert.Equal(words.GetLocalizedValueDescription("dlg_intro_2", "-"), dialog.playerText.text);
             Assert.Equal(game.assets.womanPortrait, dialog.playerImage.sprite);
-            GameFixture.Click(next);
+            GameFixture.Click(next);   // the parrot again, before its portrait has slid out
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(dialog.otherspeakerBubble.gameObject.activeSelf && dialog.otherSpeakerImage.gameObject.activeSelf);
             GameFixture.Click(next);
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Equal(100, plot.currentQuest.QuestID);
@@ -188,7 +202,8 @@ namespace Tests.Quests
         {
             using var f = new GameFixture();
             f.SeedPlayer();
-            SeedCrates(f, 3);
+            // Saved first: a crate that the server no longer serves; it is dropped.
+            f.server.Put("player-rewards", f.deviceId, "{\"googleID\":\"" + f.deviceId + "\",\"allChestDatas\":[{\"count\":2,\"chestID\":99},{\"count\":3,\"chestID\":1}]}");
             Game game = Boot(f);
             LocalizationDictionary words = game.assets.localizationDictionary;
             Assert.Equal("3", Ui(game, Prefabs.CrateBadgePath + "/Count").GetComponent<Text>().text);
