@@ -1224,7 +1224,6 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(www.error);
             showNetworkErrorScreen.Raise();
-            ChangeScene(scenesManager.networkErrorScene);
         }
         www.Dispose();
     }
