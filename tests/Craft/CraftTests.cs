@@ -285,6 +285,18 @@ namespace Tests.Craft
         }
 
         [Fact]
+        public void ABuildSavedInProgressWhoseStartTheServerCannotGiveDoesNotFinishAtOnce()
+        {
+            using var f = new GameFixture();
+            f.server.Put("tech-list", f.deviceId, "{\"googleID\":\"" + f.deviceId + "\",\"playerTechList\":[{\"id\":101,\"technologyState\":2}],"
+                + "\"inBuilding\":true,\"idCurrentBuildingTech\":101}");
+            Game game = Boot(f);
+            EngineHost.RunSeconds(2);
+            Assert.False(game.assets.playerStatsSO.IsBuild(101));
+            Assert.Null(GameObject.Find("Workbench(Clone)"));
+        }
+
+        [Fact]
         public void ABuildIsShortenedByTheAdAndFinishedForGold()
         {
             using var f = new GameFixture();
