@@ -278,15 +278,12 @@ namespace DG.Tweening
             tweens.Remove(tween);
         }
 
+        /// <summary>Kills the target's tweens; Update drops them from the list, as it drops every killed tween.</summary>
         internal static int Kill(UnityEngine.Object target, bool complete)
         {
-            Tween[] ofTarget = tweens.FindAll(t => t is Tweener tweener && tweener.target == target).ToArray();
-            foreach (Tween t in ofTarget)
-            {
-                t.Kill(complete);
-                tweens.Remove(t);
-            }
-            return ofTarget.Length;
+            List<Tween> ofTarget = tweens.FindAll(t => t is Tweener tweener && tweener.target == target);
+            ofTarget.ForEach(t => t.Kill(complete));
+            return ofTarget.Count;
         }
 
         private static void EnsureRunner()
