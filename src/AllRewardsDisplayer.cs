@@ -96,16 +96,16 @@ public class AllRewardsDisplayer : MonoBehaviour
 
     public void SetDisplays()
     {
-        List<RewardController> newrew = playerRewards.rewards;
+        List<RewardController> rewards = playerRewards.rewards;
 
         // Slots beyond the number of rewards are shown empty; rewards beyond the number of slots
         // are never shown.
         for (int i = 0; i < displayers.Count; i++)
         {
             displayers[i].Reward = null;
-            if (i < newrew.Count)
+            if (i < rewards.Count)
             {
-                displayers[i].Reward = newrew[i];
+                displayers[i].Reward = rewards[i];
             }
 
             displayers[i].Display();
@@ -244,7 +244,7 @@ public class AllRewardsDisplayer : MonoBehaviour
         int itemsCount = spinList.Count;
         int index = 0;
 
-        Vector3 vec3 = new Vector3(1, 0, 0);
+        Vector3 right = new Vector3(1, 0, 0);
 
         while (speed > 0)
         {
@@ -274,7 +274,7 @@ public class AllRewardsDisplayer : MonoBehaviour
             for (int i = 0; i < spinList.Count; i++)
             {
                 distance += (speed * dt) * scaler;
-                spinList[i].transform.localPosition -= vec3 * (speed * dt) * scaler;
+                spinList[i].transform.localPosition -= right * (speed * dt) * scaler;
             }
         }
 
@@ -297,7 +297,7 @@ public class AllRewardsDisplayer : MonoBehaviour
         GameObject shinig = GameObject.Instantiate<GameObject>(shinigPrefab, spinList[2].transform);
         shinig.transform.SetSiblingIndex(0);
 
-        Transform shinigTransform = spinList[2].ItemImage.transform;
+        Transform winnerImageTransform = spinList[2].ItemImage.transform;
         // Rotation lasts 0.5 * 2 * 2 = 2 s, matching the two scale loops of 1 s each; the glow is
         // destroyed when the tween is killed.
         shinig.transform.DORotate(new Vector3(0, 0, 360), bufferTime * loops * 2, RotateMode.LocalAxisAdd).OnKill(() =>
@@ -306,8 +306,8 @@ public class AllRewardsDisplayer : MonoBehaviour
         });
 
         Sequence seq = DOTween.Sequence();
-        seq.Append(shinigTransform.DOScale(scaleFactor, bufferTime));
-        seq.Append(shinigTransform.DOScale(1f, bufferTime));
+        seq.Append(winnerImageTransform.DOScale(scaleFactor, bufferTime));
+        seq.Append(winnerImageTransform.DOScale(1f, bufferTime));
         seq.SetLoops(loops);
         // Button state and spinCoroutine are released only once the highlight finishes.
         seq.OnComplete(() =>

@@ -58,29 +58,29 @@ public class ItemsInCrateDisplayer : MonoBehaviour
 
         for (int i = 0; i < rewardsInCrate.Count; i++)
         {
-            var go = Instantiate(textPrefab, itemsTextsContainer).GetComponent<Text>();
+            var itemText = Instantiate(textPrefab, itemsTextsContainer).GetComponent<Text>();
 
             // An item id missing from storage makes FirstOrDefault return null here.
             var itemName = items.Items.FirstOrDefault(it => it.Id == rewardsInCrate[i].itemID).Name;
 
-            go.text = rewardsInCrate[i].count.ToString() + "x " + localization.GetLocalizedValueName(itemName, "not localized");
+            itemText.text = rewardsInCrate[i].count.ToString() + "x " + localization.GetLocalizedValueName(itemName, "not localized");
             // The checks run in order, so the lowest threshold the rarity is under wins; a rarity
             // at or above commonValue keeps the prefab's colour.
             if (rewardsInCrate[i].rarity < legendaryValue)
             {
-                go.color = legendaryColor;
+                itemText.color = legendaryColor;
             }
             else if(rewardsInCrate[i].rarity < epicValue)
             {
-                go.color = epicColor;
+                itemText.color = epicColor;
             }
             else if (rewardsInCrate[i].rarity < rareValue)
             {
-                go.color = rareColor;
+                itemText.color = rareColor;
             }
             else if (rewardsInCrate[i].rarity < commonValue)
             {
-                go.color = commonColor;
+                itemText.color = commonColor;
             }
         }
     }
