@@ -124,11 +124,11 @@ public class CraftRecipesDisplayer : MonoBehaviour
 
         // Recipes of this type are sorted by ascending Level, and the first one becomes the
         // selection.
-        List<CraftRecipe> KostilChtoby_RecipesWithTable = AllRecipes.Recipes.Where(someRecipe => someRecipe.recipeType == table).OrderBy(rec => rec.Level).ToList();
+        List<CraftRecipe> tableRecipes = AllRecipes.Recipes.Where(someRecipe => someRecipe.recipeType == table).OrderBy(rec => rec.Level).ToList();
 
         // The grid always holds at least 15 cells, rounded up to a multiple of 5. For example, 7
         // recipes give 15 cells (8 placeholders), and 17 recipes give 20 cells.
-        int lenght = KostilChtoby_RecipesWithTable.Count < 15 ? 15 : KostilChtoby_RecipesWithTable.Count;
+        int lenght = tableRecipes.Count < 15 ? 15 : tableRecipes.Count;
 
         while (lenght % 5 != 0)
         {
@@ -137,7 +137,7 @@ public class CraftRecipesDisplayer : MonoBehaviour
 
         for (int i = 0; i < lenght; i++)
         {
-            if (i < KostilChtoby_RecipesWithTable.Count)
+            if (i < tableRecipes.Count)
             {
                 RecipeDisplayer RecipeDisplayer = Instantiate(recipePrefab, recipesContainer).GetComponent<RecipeDisplayer>();
 
@@ -145,7 +145,7 @@ public class CraftRecipesDisplayer : MonoBehaviour
                 RecipeDisplayer.getPlayerLevel += GetPlayerLevel;
                 RecipeDisplayer.getLocalizedText += GetLocalizedTextName;
 
-                RecipeDisplayer.SetRecipe(KostilChtoby_RecipesWithTable[i]);
+                RecipeDisplayer.SetRecipe(tableRecipes[i]);
                 // Called by hand after SetRecipe. Unity's own OnEnable already ran inside
                 // Instantiate, before the recipe and handlers were set, and returned early.
                 RecipeDisplayer.OnEnable();

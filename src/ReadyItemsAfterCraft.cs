@@ -64,9 +64,9 @@ public class ReadyItemsAfterCraft : MonoBehaviour
         }
     }
 
-    public void OnPointerDownDelegate(int data)
+    public void OnPointerDownDelegate(int index)
     {
-        craftQueue.queueController.AddReadyItemToInventory(data);
+        craftQueue.queueController.AddReadyItemToInventory(index);
         OnEnable();
     }
 }
