@@ -59,7 +59,7 @@ public class CraftQueueDisplayer : MonoBehaviour
 
     public void DisplayCurrentItem()
     {
-        if (craftQueue.queueController.craftQueue[0].itemID != -1)
+        if (craftQueue.queueController.craftQueue[0].itemID != InventorySlot.noItemId)
         {
             skipButton.gameObject.SetActive(true);
             SetSkipButton();
