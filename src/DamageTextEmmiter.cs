@@ -35,8 +35,7 @@ public class DamageTextEmmiter : MonoBehaviour {
     /// plus or minus 100 pixels.
     /// </summary>
     public Vector2 GetRandomVector() {
-        Vector2 vector = new Vector2(UnityEngine.Random.Range(-positionRandomizerX, positionRandomizerX), UnityEngine.Random.Range(-positionRandomizerY, positionRandomizerY));
-        return vector;
+        return new Vector2(UnityEngine.Random.Range(-positionRandomizerX, positionRandomizerX), UnityEngine.Random.Range(-positionRandomizerY, positionRandomizerY));
     }
     /// <summary>
     /// The sender must be the Transform of the unit the number belongs to and the args a
@@ -52,14 +51,14 @@ public class DamageTextEmmiter : MonoBehaviour {
     }
     public void OnPlayerDamaged(object sender, EventArgs args) {
         TextEmitEventArgs argument = args as TextEmitEventArgs;
-        Transform enemyTransform = sender as Transform;
-        Vector2 enemyPosition = Camera.main.WorldToScreenPoint(enemyTransform.position + upOffset);
-        EmitPlayerGetDamaged(argument.message, enemyPosition);
+        Transform playerTransform = sender as Transform;
+        Vector2 playerPosition = Camera.main.WorldToScreenPoint(playerTransform.position + upOffset);
+        EmitPlayerGetDamaged(argument.message, playerPosition);
     }
     public void OnPlayerHealed(object sender, EventArgs args) {
         TextEmitEventArgs argument = args as TextEmitEventArgs;
-        Transform enemyTransform = sender as Transform;
-        Vector2 enemyPosition = Camera.main.WorldToScreenPoint(enemyTransform.position + upOffset);
-        EmitHealing(argument.message, enemyPosition);
+        Transform playerTransform = sender as Transform;
+        Vector2 playerPosition = Camera.main.WorldToScreenPoint(playerTransform.position + upOffset);
+        EmitHealing(argument.message, playerPosition);
     }
 }
