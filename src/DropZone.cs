@@ -16,11 +16,11 @@ public class DropZone : UnityEngine.MonoBehaviour, IDropHandler, IPointerEnterHa
         if (eventData.pointerDrag == null)
             return;
 
-        DraggableObject d = eventData.pointerDrag.GetComponent<DraggableObject>();
-        if (d != null)
+        DraggableObject draggable = eventData.pointerDrag.GetComponent<DraggableObject>();
+        if (draggable != null)
         {
             // Marks this zone as where the dragged object should land.
-            d.expectedParent = transform;
+            draggable.expectedParent = transform;
         }
     }
 
@@ -30,11 +30,11 @@ public class DropZone : UnityEngine.MonoBehaviour, IDropHandler, IPointerEnterHa
         if (eventData.pointerDrag == null)
             return;
 
-        DraggableObject d = eventData.pointerDrag.GetComponent<DraggableObject>();
-        if (d != null)
+        DraggableObject draggable = eventData.pointerDrag.GetComponent<DraggableObject>();
+        if (draggable != null)
         {
             // Leaving the zone clears the target.
-            d.expectedParent = null;
+            draggable.expectedParent = null;
         }
     }
 

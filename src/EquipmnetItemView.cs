@@ -28,7 +28,7 @@ public class EquipmnetItemView : BaseInventoryItemView
 	public void DragCall(object sender, System.EventArgs args)
 	{
 	
-		DraggableObject obj = sender as DraggableObject;
+		DraggableObject draggable = sender as DraggableObject;
 		DragEventArgs dragArg = args as DragEventArgs;
 
 		// On drag start, equipment slots with the dragged item's type are highlighted; drag end
@@ -36,7 +36,7 @@ public class EquipmnetItemView : BaseInventoryItemView
 		if (dragArg.isBegin)
 		{
 			// The dragged item is read through the view that owns the dragged object.
-			if (itemSlot.ItemType == obj.displayer.itemSlot.ItemType)
+			if (itemSlot.ItemType == draggable.displayer.itemSlot.ItemType)
 			{
 				HightlightImage.gameObject.SetActive(true);
 			}

@@ -65,7 +65,7 @@ public class InventoryDisplayer : MonoBehaviour
 
     public void PseudoClick(object sender, System.EventArgs args)
 	{
-		BaseInventoryItemView obj = sender as BaseInventoryItemView;
+		BaseInventoryItemView itemView = sender as BaseInventoryItemView;
 	
 	}
 	public void DisplayInventory()
