@@ -248,9 +248,7 @@ public class NotificationSystem : MonoBehaviour
         container.iconImage.sprite = currentSprite;
 
         // The list keeps the transform so FixedUpdate can destroy the matching object later.
-        NotMessage one = new NotMessage(notificationItem.transform);
-
-        messagesList.Add(one);
+        messagesList.Add(new NotMessage(notificationItem.transform));
     }
 
     /// <summary>

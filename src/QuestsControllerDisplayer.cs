@@ -69,8 +69,7 @@ public class QuestsControllerDisplayer : MonoBehaviour
         // The plot controller is taken from the same object as the player quests, so both must sit
         // on one GameObject.
         plotController = playerQuests.playerQuests.GetComponent<PlotController>();
-        var tmp = Instantiate(starQuestDisplayerPrefab, container);
-        starQuestDisplayer = tmp.GetComponent<StarQuestDisplayer>();
+        starQuestDisplayer = Instantiate(starQuestDisplayerPrefab, container).GetComponent<StarQuestDisplayer>();
         starQuestDisplayer.quest = playerQuests.playerQuests.starQuest;
         starQuestDisplayer.getSpriteEvent += GetItemSprite;
         starQuestDisplayer.getRewardEvent += GetReward;
@@ -79,8 +78,7 @@ public class QuestsControllerDisplayer : MonoBehaviour
         starQuestDisplayer.getlocalizedName += GetLocalizedQuestName;
         starQuestDisplayer.getlocalizedDesc += GetLocalizedQuestDescription;
         starQuestDisplayer.DisplayQuest();
-        var tmpLinear = Instantiate(linearQuestPrefab, container);
-        plotQuestDisplayer = tmpLinear.GetComponent<QuestDisplayer>();
+        plotQuestDisplayer = Instantiate(linearQuestPrefab, container).GetComponent<QuestDisplayer>();
         plotQuestDisplayer.quest = plotController.currentQuest;
         plotQuestDisplayer.getItemSpriteEvent += GetItemSprite;
         plotQuestDisplayer.getRewardEvent += GetPlotReward;
@@ -96,8 +94,7 @@ public class QuestsControllerDisplayer : MonoBehaviour
         displayers = new List<QuestDisplayer>();
         for (int i = 0; i < playerQuests.playerQuests.quests.Count; i++)
         {
-            var obj = Instantiate(questDisplayerPrefab, container);
-            displayers.Add(obj.GetComponent<QuestDisplayer>());
+            displayers.Add(Instantiate(questDisplayerPrefab, container).GetComponent<QuestDisplayer>());
             // Index i lines up with the quest list only because the list was emptied just above
             // and one displayer is added per pass.
             displayers[i].quest = playerQuests.playerQuests.quests[i];
