@@ -78,10 +78,10 @@ public class SettingsController : MonoBehaviour
         SetSoundAndMusicLabels();
 
         // Only components under this object are refreshed here.
-        LocalizedUIText[] localizedunisObj = GetComponentsInChildren<LocalizedUIText>();
-        foreach (LocalizedUIText i in localizedunisObj)
+        LocalizedUIText[] localizedTexts = GetComponentsInChildren<LocalizedUIText>();
+        foreach (LocalizedUIText localizedText in localizedTexts)
         {
-                i.Localize();
+                localizedText.Localize();
         }
         foreach (Transform child in transform)
         {

@@ -423,9 +423,9 @@ public class TechnologiesDisplay : MonoBehaviour
         timerPanel.gameObject.SetActive(false);
     }
 
-    public void MoveScroll(bool dirrect)
+    public void MoveScroll(bool right)
     {
-        if (dirrect)
+        if (right)
         {
             scrollRect.horizontalNormalizedPosition += 0.1f;
         }
