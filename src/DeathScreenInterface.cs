@@ -4,11 +4,11 @@ using UnityEngine.SceneManagement;
 public class DeathScreenInterface : MonoBehaviour
 {
     GameManager gameManager;
-    string gameMan = "GameManager";
+    string gameManagerTag = "GameManager";
     void Start()
     {
         // Needs an object tagged "GameManager" present when this starts.
-        gameManager = GameObject.FindGameObjectWithTag(gameMan).GetComponent<GameManager>();
+        gameManager = GameObject.FindGameObjectWithTag(gameManagerTag).GetComponent<GameManager>();
     }
     /// <summary>
     /// Wired to the death screen buttons: reborn at home, or spawn where the player died.

@@ -9,7 +9,7 @@ public class GlobalMap : MonoBehaviour
     public PlayerStatsSO playerStatsSO;
     public RightTime rightTime;
 
-    string gameMan = "GameManager";
+    string gameManagerTag = "GameManager";
 
     string speedUp = "_map_speed_up";
     string backDesc = "_map_back_to_location";
@@ -70,7 +70,7 @@ public class GlobalMap : MonoBehaviour
     /// </summary>
     void OnEnable() {
         currentTimer = timer;
-        gameManager = GameObject.FindGameObjectWithTag(gameMan).GetComponent<GameManager>();
+        gameManager = GameObject.FindGameObjectWithTag(gameManagerTag).GetComponent<GameManager>();
         
         Initialize();
     }
