@@ -8,8 +8,8 @@ public class ChestCountEventArgs : EventArgs
     /// <summary>
     /// Stores the count as given; negative values are not rejected.
     /// </summary>
-    public ChestCountEventArgs(int c)
+    public ChestCountEventArgs(int count)
     {
-        count = c;
+        this.count = count;
     }
 }

@@ -8,7 +8,7 @@ public class CraftQuestEventArgs : QuestEventArgs {
 	/// <summary>
 	/// Value and quest type go to the base class; this type adds only the crafted item's ID.
 	/// </summary>
-	public CraftQuestEventArgs(int value, QuestType qt, int itemID) : base(value, qt) {
+	public CraftQuestEventArgs(int value, QuestType questType, int itemID) : base(value, questType) {
 		this.itemID = itemID;
 	}
 }

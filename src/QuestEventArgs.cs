@@ -7,7 +7,7 @@ using UnityEngine;
 public class CollectQuestEventArgs : QuestEventArgs
 {
     public int itemID;
-    public CollectQuestEventArgs(int value, QuestType qt, int itemID) : base(value, qt)
+    public CollectQuestEventArgs(int value, QuestType questType, int itemID) : base(value, questType)
     {
         this.itemID = itemID;
     }
@@ -17,9 +17,9 @@ public class CollectQuestEventArgs : QuestEventArgs
 public class KillQuestEventArgs : QuestEventArgs
 {
     public EnemyType enemyType;
-    public KillQuestEventArgs(int value, QuestType qt,EnemyType et) : base(value, qt)
+    public KillQuestEventArgs(int value, QuestType questType,EnemyType enemyType) : base(value, questType)
     {
-        enemyType = et;
+        this.enemyType = enemyType;
     }
 }
 
@@ -33,10 +33,10 @@ public class QuestEventArgs : System.EventArgs
     public int value;
     public QuestType questType;
 
-    public QuestEventArgs(int value, QuestType qt)
+    public QuestEventArgs(int value, QuestType questType)
     {
         this.value = value;
-        this.questType = qt;
+        this.questType = questType;
     }
 }
 
@@ -47,7 +47,7 @@ public class QuestEventArgs : System.EventArgs
 public class RestoreObjectQuestEventArgs : QuestEventArgs
 {
     public string ObjectName;
-    public RestoreObjectQuestEventArgs(int val, QuestType qt, string name) : base(val, qt)
+    public RestoreObjectQuestEventArgs(int value, QuestType questType, string name) : base(value, questType)
     {
         ObjectName = name;
     }
@@ -57,7 +57,7 @@ public class RestoreObjectQuestEventArgs : QuestEventArgs
 public class SpeakQuestEventArgs : QuestEventArgs
 {
     public Speaker speaker;
-    public SpeakQuestEventArgs(int val, QuestType qt, Speaker speaker) : base(val, qt)
+    public SpeakQuestEventArgs(int value, QuestType questType, Speaker speaker) : base(value, questType)
     {
         this.speaker = speaker;
     }
@@ -69,7 +69,7 @@ public class SpeakQuestEventArgs : QuestEventArgs
 public class TechQuestEventArgs : QuestEventArgs
 {
     public int techID;
-    public TechQuestEventArgs(int val, QuestType qt, int techID) : base(val, qt)
+    public TechQuestEventArgs(int value, QuestType questType, int techID) : base(value, questType)
     {
         this.techID = techID;
     }
