@@ -45,7 +45,7 @@ public class PlayerQuestsController : MonoBehaviour
     private Coroutine getCurrentTimeCoroutine;
     private Coroutine getLastTimeCoroutine;
 
-    private const int сooldown = 60;
+    private const int cooldown = 60;
     private int currentCooldown;
     private PlayerTechnologies technologies;
     public PlotController plotController;
@@ -88,7 +88,7 @@ public class PlayerQuestsController : MonoBehaviour
         {
             case QuestType.Collect:
                 {
-                    var args2 = questArgs as CollectQuestEventArgs;
+                    var collectArgs = questArgs as CollectQuestEventArgs;
 
                     // Matching uses the exact runtime type, so a subclass of CollectQuest would
                     // not be matched.
@@ -105,11 +105,11 @@ public class PlayerQuestsController : MonoBehaviour
                     {
                         var reallyFoundQuest = foundQuests[i].quest as CollectQuest;
 
-                        if (reallyFoundQuest.itemID == args2.itemID)
+                        if (reallyFoundQuest.itemID == collectArgs.itemID)
                         {
                             // Progress is not capped and can pass countToDo. Each later matching
                             // event raises the completion notification again.
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += collectArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -121,7 +121,7 @@ public class PlayerQuestsController : MonoBehaviour
                 break;
             case QuestType.Kill:
                 {
-                    var args2 = questArgs as KillQuestEventArgs;
+                    var killArgs = questArgs as KillQuestEventArgs;
 
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(KillQuest)).ToList();
 
@@ -136,9 +136,9 @@ public class PlayerQuestsController : MonoBehaviour
 
                         // A kill counts only when the quest's enemy equals the reported enemy
                         // type.
-                        if (reallyFoundQuest.enemy == args2.enemyType)
+                        if (reallyFoundQuest.enemy == killArgs.enemyType)
                         {
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += killArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -150,7 +150,7 @@ public class PlayerQuestsController : MonoBehaviour
                 break;
             case QuestType.Craft:
                 {
-                    var args2 = questArgs as CraftQuestEventArgs;
+                    var craftArgs = questArgs as CraftQuestEventArgs;
 
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(CraftQuest)).ToList();
 
@@ -163,9 +163,9 @@ public class PlayerQuestsController : MonoBehaviour
                     {
                         var reallyFoundQuest = foundQuests[i].quest as CraftQuest;
 
-                        if (reallyFoundQuest.itemID == args2.itemID)
+                        if (reallyFoundQuest.itemID == craftArgs.itemID)
                         {
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += craftArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -178,7 +178,7 @@ public class PlayerQuestsController : MonoBehaviour
             case QuestType.Learn:
                 {
 
-                    var args2 = questArgs as TechQuestEventArgs;
+                    var learnArgs = questArgs as TechQuestEventArgs;
 
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(LearnTechnologyQuest)).ToList();
 
@@ -193,9 +193,9 @@ public class PlayerQuestsController : MonoBehaviour
                         var reallyFoundQuest = foundQuests[i].quest as LearnTechnologyQuest;
                         // Learn and Build events share TechQuestEventArgs; only questType tells
                         // them apart.
-                        if (reallyFoundQuest.technologyID == args2.techID)
+                        if (reallyFoundQuest.technologyID == learnArgs.techID)
                         {
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += learnArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -207,7 +207,7 @@ public class PlayerQuestsController : MonoBehaviour
                 break;
             case QuestType.Build:
                 {
-                    var args2 = questArgs as TechQuestEventArgs;
+                    var buildArgs = questArgs as TechQuestEventArgs;
 
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(BuildTechnologyQuest)).ToList();
 
@@ -220,9 +220,9 @@ public class PlayerQuestsController : MonoBehaviour
                     for (int i = 0; i < foundQuests.Count; i++)
                     {
                         var reallyFoundQuest = foundQuests[i].quest as BuildTechnologyQuest;
-                        if (reallyFoundQuest.technologyID == args2.techID)
+                        if (reallyFoundQuest.technologyID == buildArgs.techID)
                         {
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += buildArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -234,7 +234,7 @@ public class PlayerQuestsController : MonoBehaviour
                 break;
             case QuestType.Restore:
                 {
-                    var args2 = questArgs as RestoreObjectQuestEventArgs;
+                    var restoreArgs = questArgs as RestoreObjectQuestEventArgs;
 
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(RestoreObjectQuest)).ToList();
 
@@ -247,9 +247,9 @@ public class PlayerQuestsController : MonoBehaviour
                     {
                         var reallyFoundQuest = foundQuests[i].quest as RestoreObjectQuest;
                         // Restore quests match by exact object name string.
-                        if (reallyFoundQuest.objectToRestore == args2.ObjectName)
+                        if (reallyFoundQuest.objectToRestore == restoreArgs.ObjectName)
                         {
-                            foundQuests[i].progress += args2.value;
+                            foundQuests[i].progress += restoreArgs.value;
                             if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                             {
                                 foundQuests[i].CheckChanges();
@@ -263,8 +263,6 @@ public class PlayerQuestsController : MonoBehaviour
                 {
                     // Crate events carry no target, so every active OpenCrateQuest advances on
                     // every crate opened.
-                    var args2 = questArgs;
-
                     var foundQuests = quests.Where(quest => quest.quest.GetType() == typeof(OpenCrateQuest)).ToList();
 
                     if (foundQuests == null || foundQuests.Count == 0)
@@ -276,7 +274,7 @@ public class PlayerQuestsController : MonoBehaviour
                     {
                         var reallyFoundQuest = foundQuests[i].quest as OpenCrateQuest;
 
-                        foundQuests[i].progress += args2.value;
+                        foundQuests[i].progress += questArgs.value;
                         if (foundQuests[i].progress >= reallyFoundQuest.countToDo)
                         {
                             foundQuests[i].CheckChanges();
@@ -351,17 +349,17 @@ public class PlayerQuestsController : MonoBehaviour
 
         for (int i = 0; i < quests.Count; i++)
         {
-            QuestControllerData qcd = new QuestControllerData();
-            qcd.questID = quests[i].quest.questID;
-            qcd.questControllerData = JsonUtility.ToJson(quests[i]);
-            data.questsData.Add(qcd);
+            QuestControllerData questData = new QuestControllerData();
+            questData.questID = quests[i].quest.questID;
+            questData.questControllerData = JsonUtility.ToJson(quests[i]);
+            data.questsData.Add(questData);
         }
 
 
-        QuestControllerData qcd2 = new QuestControllerData();
-        qcd2.questID = starQuest.quest.questID;
-        qcd2.questControllerData = JsonUtility.ToJson(starQuest);
-        data.starQuest = qcd2;
+        QuestControllerData starQuestData = new QuestControllerData();
+        starQuestData.questID = starQuest.quest.questID;
+        starQuestData.questControllerData = JsonUtility.ToJson(starQuest);
+        data.starQuest = starQuestData;
 
         PlayerPrefs.SetString(saveKey, JsonUtility.ToJson(data));
     }
@@ -480,7 +478,7 @@ public class PlayerQuestsController : MonoBehaviour
             var playerLevel = this.GetComponent<PlayerManager>().currentPlayerStats.playerCurrentLevel;
             // The finished quest is still in the list during this filter, so its own ID is
             // excluded and the same quest cannot be rolled again.
-            var quests = questStorage.quests.Where(q => (q.GetType() == typeof(StarPointsQuest)) == isStarQuest
+            var availableQuests = questStorage.quests.Where(q => (q.GetType() == typeof(StarPointsQuest)) == isStarQuest
                                                     && this.quests.TrueForAll(someController => someController.quest.questID != q.questID)
                                                     && q.level < playerLevel + 5
                                                     && q.level > playerLevel - 5).ToList();
@@ -488,8 +486,8 @@ public class PlayerQuestsController : MonoBehaviour
             // Progress resets to 0 together with the new quest; with no quest left to roll, the
             // slot is dropped.
             quest.ClearQuest();
-            if (quests.Count > 0)
-                quest.quest = quests[UnityEngine.Random.Range(0, quests.Count)];
+            if (availableQuests.Count > 0)
+                quest.quest = availableQuests[UnityEngine.Random.Range(0, availableQuests.Count)];
             else
                 this.quests.Remove(quest);
         }
@@ -580,7 +578,7 @@ public class PlayerQuestsController : MonoBehaviour
             yield return new WaitForSeconds(1.0f);
         }
     }
-    public void OnApplicationPause(bool focus)
+    public void OnApplicationPause(bool pause)
     {
 
     }
