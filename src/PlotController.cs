@@ -35,9 +35,9 @@ public class PlotController : MonoBehaviour
 
         PlayerAnimationsEvents[] playerAnimationsEvents = GetComponentsInChildren<PlayerAnimationsEvents>();
 
-        foreach (var enemy in playerAnimationsEvents)
+        foreach (var animationsEvents in playerAnimationsEvents)
         {
-            enemy.OnEnemyDeadEvent += OnEventCall;
+            animationsEvents.OnEnemyDeadEvent += OnEventCall;
         }
 
         plotQuestsSO.plotController = this;
@@ -68,11 +68,11 @@ public class PlotController : MonoBehaviour
             return;
         }
 
-        var newArg = args as QuestEventArgs;
+        var questArgs = args as QuestEventArgs;
 
         // Each branch counts only when the current quest is exactly that type and its target
         // matches, so a quest of a derived type never progresses.
-        switch (newArg.questType)
+        switch (questArgs.questType)
         {
             case QuestType.Collect:
                 var collectQuestEventArgs = args as CollectQuestEventArgs;
