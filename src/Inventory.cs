@@ -140,12 +140,12 @@ public class Inventory : MonoBehaviour
                 for (int i = 0; i < inventorySlots.Count && i < allSlotsData.slotsData.Length; i++)
                 {
                     inventorySlots[i] = JsonUtility.FromJson<InventorySlot>(allSlotsData.slotsData[i].slotInfo);
-                    BaseItemInfo Bloot = ItemsStorage.Items.FirstOrDefault(item => item.Id == allSlotsData.slotsData[i].itemID);
+                    BaseItemInfo foundItem = ItemsStorage.Items.FirstOrDefault(item => item.Id == allSlotsData.slotsData[i].itemID);
 
                     // A saved item id that is no longer in ItemsStorage leaves the slot with no
                     // ItemInfo. It is then zeroed in the loop below.
-                    if (Bloot != null)
-                        inventorySlots[i].ItemInfo = Bloot;
+                    if (foundItem != null)
+                        inventorySlots[i].ItemInfo = foundItem;
                     else
                         continue;
                 }
@@ -243,7 +243,7 @@ public class Inventory : MonoBehaviour
     /// </summary>
     public void ComplexAdd(InventorySlot addSlot, bool ShowNotification = true)
     {
-        int addedSlot = 0;
+        int addedCount = 0;
         // The id and name are captured before the loop because ClearSlot empties addSlot, and the
         // notification still needs them.
         int ItemID = addSlot.ItemID;
@@ -262,7 +262,7 @@ public class Inventory : MonoBehaviour
                     inventorySlots[sltIndex].CurrentCount += addSlot.CurrentCount;
                     // The target slot takes the durability of the incoming stack.
                     inventorySlots[sltIndex].currentDurability = addSlot.currentDurability;
-                    addedSlot += addSlot.CurrentCount;
+                    addedCount += addSlot.CurrentCount;
                     addSlot.ClearSlot();
 
                 }
@@ -273,7 +273,7 @@ public class Inventory : MonoBehaviour
                     // Only the part that fitted is taken off addSlot, so the next pass places the
                     // remainder.
                     addSlot.CurrentCount -= freeSpace;
-                    addedSlot += freeSpace;
+                    addedCount += freeSpace;
                 }
             }
             else
@@ -287,10 +287,10 @@ public class Inventory : MonoBehaviour
         // notice is raised separately, even after a partial add.
         if (ShowNotification)
         {
-            if (addedSlot != 0)
+            if (addedCount != 0)
             {
-                questEvent?.Invoke(this, new CollectQuestEventArgs(addedSlot, QuestType.Collect, ItemID));
-                notificationEvent.Raise(addedSlot, itemName, NotificationType.Collecting);
+                questEvent?.Invoke(this, new CollectQuestEventArgs(addedCount, QuestType.Collect, ItemID));
+                notificationEvent.Raise(addedCount, itemName, NotificationType.Collecting);
             }
 
             if (noSpace)
@@ -301,16 +301,16 @@ public class Inventory : MonoBehaviour
     /// <summary>
     /// Adds a CloudItem by matching its imageName against item names. An unknown name adds nothing.
     /// </summary>
-    public void ComplexAdd(CloudItem addSlot)
+    public void ComplexAdd(CloudItem cloudItem)
     {
         int ItemID;
-        BaseItemInfo result = ItemsStorage.Items.FirstOrDefault(someItem => someItem.Name == addSlot.imageName);
+        BaseItemInfo result = ItemsStorage.Items.FirstOrDefault(someItem => someItem.Name == cloudItem.imageName);
         if (result != null)
             ItemID = result.Id;
         else
             return;
 
-        string itemName = addSlot.imageName;
+        string itemName = cloudItem.imageName;
 
         // Setting ItemID to noItemId is the exit once everything fits. A lack of room exits
         // through the break below.
@@ -322,19 +322,19 @@ public class Inventory : MonoBehaviour
                 sltIndex = sltIndex == -1 ? FindFirstEmptySlot() : sltIndex;
                 InventorySlot SlotToAdd = new InventorySlot();
                 SlotToAdd.available = true;
-                SlotToAdd.ItemInfo = ItemsStorage.Items.FirstOrDefault(someItem => someItem.Name == addSlot.imageName);
+                SlotToAdd.ItemInfo = ItemsStorage.Items.FirstOrDefault(someItem => someItem.Name == cloudItem.imageName);
                 inventorySlots[sltIndex].ItemInfo = SlotToAdd.ItemInfo;
                 int freeSpace = inventorySlots[sltIndex].ItemInfo.MaxInStack - inventorySlots[sltIndex].CurrentCount;
-                if (freeSpace >= addSlot.count)
+                if (freeSpace >= cloudItem.count)
                 {
-                    inventorySlots[sltIndex].CurrentCount += addSlot.count;
+                    inventorySlots[sltIndex].CurrentCount += cloudItem.count;
                     // Armour and weapons start at full durability. Every other item gets 1.
                     if (((SlotToAdd.ItemType & Armor) != 0) || (SlotToAdd.ItemType == InventorySlotType.Weapon))
                         inventorySlots[sltIndex].currentDurability = ((EquipmentItemInfo)SlotToAdd.ItemInfo).maxDurability;
                     else
                         inventorySlots[sltIndex].currentDurability = 1f;
 
-                    addSlot.count = 0;
+                    cloudItem.count = 0;
                     ItemID = InventorySlot.noItemId;
                 }
                 else
@@ -345,7 +345,7 @@ public class Inventory : MonoBehaviour
                     else
                         inventorySlots[sltIndex].currentDurability = 1f;
 
-                    addSlot.count -= freeSpace;
+                    cloudItem.count -= freeSpace;
                 }
             }
             else
@@ -597,21 +597,21 @@ public class Inventory : MonoBehaviour
 
         for (int i = 0; i < components.Count; i++)
         {
-            List<InventorySlot> inventorySlot = inventorySlots.Where(someItem => someItem.ItemID == components[i].id).OrderBy(it => it.CurrentCount).ToList();
+            List<InventorySlot> matchingSlots = inventorySlots.Where(someItem => someItem.ItemID == components[i].id).OrderBy(it => it.CurrentCount).ToList();
 
-            for (int j = 0; j < inventorySlot.Count; j++)
+            for (int j = 0; j < matchingSlots.Count; j++)
             {
                 // Once the need is met, the remaining slots are skipped.
                 if (neededItemsCount[i] <= 0)
                     continue;
-                if (inventorySlot[j].CurrentCount <= neededItemsCount[i])
+                if (matchingSlots[j].CurrentCount <= neededItemsCount[i])
                 {
-                    neededItemsCount[i] -= inventorySlot[j].CurrentCount;
-                    inventorySlot[j].ClearSlot();
+                    neededItemsCount[i] -= matchingSlots[j].CurrentCount;
+                    matchingSlots[j].ClearSlot();
                 }
                 else
                 {
-                    inventorySlot[j].CurrentCount -= neededItemsCount[i];
+                    matchingSlots[j].CurrentCount -= neededItemsCount[i];
                     neededItemsCount[i] = 0;
                 }
             }
@@ -774,10 +774,10 @@ public class Inventory : MonoBehaviour
             {
                 Slots.Add(JsonUtility.FromJson<InventorySlot>(allSlotsData.slotsData[i].slotInfo));
 
-                BaseItemInfo Bloot = ItemsStorage.Items.FirstOrDefault(item => item.Id == allSlotsData.slotsData[i].itemID);
+                BaseItemInfo foundItem = ItemsStorage.Items.FirstOrDefault(item => item.Id == allSlotsData.slotsData[i].itemID);
 
-                if (Bloot != null)
-                    Slots[i].ItemInfo = Bloot;
+                if (foundItem != null)
+                    Slots[i].ItemInfo = foundItem;
                 else
                     continue;
             }
@@ -881,11 +881,11 @@ public class Inventory : MonoBehaviour
             EquipmentSlots[i].available = true;
         }
         int j = 0;
-        foreach (InventorySlotType val in Enum.GetValues(typeof(InventorySlotType)))
+        foreach (InventorySlotType slotType in Enum.GetValues(typeof(InventorySlotType)))
         {
-            if (val == InventorySlotType.Resource || val == InventorySlotType.Ammo)
+            if (slotType == InventorySlotType.Resource || slotType == InventorySlotType.Ammo)
                 continue;
-            EquipmentSlots[j].SlotType = val;
+            EquipmentSlots[j].SlotType = slotType;
             j++;
         }
     }
