@@ -268,10 +268,10 @@ public class CraftQueueController : MonoBehaviour
             yield return null;
         }
 
-        TimeSpan tmp = currnetTime.Subtract(lastPushTime);
+        TimeSpan timeAway = currnetTime.Subtract(lastPushTime);
         // Takes the absolute value, so a server time earlier than the saved time still counts as
         // elapsed time.
-        int timeDifference = (int) Mathf.Abs((float) tmp.TotalSeconds);
+        int timeDifference = (int) Mathf.Abs((float) timeAway.TotalSeconds);
         while (timeDifference > 0 && craftQueue.Any(Item => Item.timeToCraft > 0))
         {
             // Example: 90 s away with 60 s left on slot 0 finishes it, then 30 s comes off the
@@ -311,11 +311,11 @@ public class CraftQueueController : MonoBehaviour
                 for (int i = 0; i < readyItems.Count; i++)
                 {
                     readyItems[i] = JsonUtility.FromJson<InventorySlot>(readyItemsData.slotsData[i].slotInfo);
-                    var tampBaseItemInfo =
+                    var foundItem =
                         storage.Items.FirstOrDefault(item => item.Id == readyItemsData.slotsData[i].itemID);
-                    if (tampBaseItemInfo != null)
+                    if (foundItem != null)
                     {
-                        readyItems[i].ItemInfo = tampBaseItemInfo;
+                        readyItems[i].ItemInfo = foundItem;
                     }
                 }
             }
