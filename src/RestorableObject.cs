@@ -239,9 +239,9 @@ public class RestorableObject : MonoBehaviour
         }
         else
         {
-            int tmp = TopRestorableList[targetSlot.Index].RequiredCount - targetSlot.CurrentCount;
+            int missingCount = TopRestorableList[targetSlot.Index].RequiredCount - targetSlot.CurrentCount;
             targetSlot.CurrentCount = TopRestorableList[targetSlot.Index].RequiredCount;
-            incomeSlot.CurrentCount -= tmp;
+            incomeSlot.CurrentCount -= missingCount;
         }
 
         SaveData();
@@ -268,9 +268,9 @@ public class RestorableObject : MonoBehaviour
         }
         else
         {
-            int tmp = BottomRestorableList[targetSlot.Index].RequiredCount - targetSlot.CurrentCount;
+            int missingCount = BottomRestorableList[targetSlot.Index].RequiredCount - targetSlot.CurrentCount;
             targetSlot.CurrentCount = BottomRestorableList[targetSlot.Index].RequiredCount;
-            incomeSlot.CurrentCount -= tmp;
+            incomeSlot.CurrentCount -= missingCount;
         }
         SaveData();
     }
