@@ -135,10 +135,10 @@ public class PlayerTechnologies : MonoBehaviour {
         // An empty save means first run: every tree technology is added in its default state.
         if (PlayerPrefs.GetString(playerTechKey, String.Empty) == string.Empty)
         {
-            foreach (var t in technologiesTree.technologies)
+            foreach (var technology in technologiesTree.technologies)
             {
                 playerTechnologies.googleID = playerStatsSO.playerManager.currentPlayerStats.googleID;
-                playerTechnologies.playerTechList.Add(new CurrentPlayerTechnology(t.id));
+                playerTechnologies.playerTechList.Add(new CurrentPlayerTechnology(technology.id));
             }
         }
         else
@@ -146,18 +146,17 @@ public class PlayerTechnologies : MonoBehaviour {
             // Loading replaces the whole object, including any googleID set elsewhere; tree
             // technologies that the save lacks are added in their default state.
             playerTechnologies = PlayerTechnologiesList.CreateFromJson(PlayerPrefs.GetString(playerTechKey, String.Empty));
-            foreach (var t in technologiesTree.technologies)
+            foreach (var technology in technologiesTree.technologies)
             {
-                if (!playerTechnologies.playerTechList.Any(someItem => someItem.id == t.id))
-                    playerTechnologies.playerTechList.Add(new CurrentPlayerTechnology(t.id));
+                if (!playerTechnologies.playerTechList.Any(someItem => someItem.id == technology.id))
+                    playerTechnologies.playerTechList.Add(new CurrentPlayerTechnology(technology.id));
             }
         }
     }
 
     private void SavePlayerTechnologies()
     {
-        string playerTechListInJson = JsonUtility.ToJson(playerTechnologies);
-        PlayerPrefs.SetString(playerTechKey, playerTechListInJson);
+        PlayerPrefs.SetString(playerTechKey, JsonUtility.ToJson(playerTechnologies));
     }
 
 

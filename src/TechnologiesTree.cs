@@ -37,13 +37,12 @@ public class TechnologiesTree : ScriptableObject
         TechData saveData = new TechData();
         saveData.technologies = new List<Technology>();
         // Copies into a new wrapper because JsonUtility cannot serialize a bare list.
-        foreach (var boo in technologies)
+        foreach (var technology in technologies)
         {
-            saveData.technologies.Add(boo);
+            saveData.technologies.Add(technology);
         }
 
-        string jsonData = JsonUtility.ToJson(saveData);
-        PlayerPrefs.SetString(allTechKey, jsonData);
+        PlayerPrefs.SetString(allTechKey, JsonUtility.ToJson(saveData));
     }
 
 }
