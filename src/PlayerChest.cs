@@ -111,10 +111,8 @@ public class PlayerChest : MonoBehaviour
         {
             for (int i = 0; i < playerChestLists[j].Count; i++)
             {
-                var d = playerChestLists[j][i];
-                string ms = JsonUtility.ToJson(d);
-                var id = d.ItemID;
-                data.Add(new SlotData(ms, id));
+                var slot = playerChestLists[j][i];
+                data.Add(new SlotData(JsonUtility.ToJson(slot), slot.ItemID));
             }
         }
         var playerData = new AllSlotData();
