@@ -18,12 +18,12 @@ public class RewardContainter
     /// </summary>
     public int GetRewardID()
     {
-        float maxiumRarity = 0.0f;
+        float totalRarity = 0.0f;
         for (int i = 0; i < this.rewardList.Count; i++)
         {
-            maxiumRarity += this.rewardList[i].rarity;
+            totalRarity += this.rewardList[i].rarity;
         }
-        float randomValue = Random.Range(0, maxiumRarity);
+        float randomValue = Random.Range(0, totalRarity);
         for (int i = 0; i < this.rewardList.Count; i++)
         {
             if (randomValue <= this.rewardList[i].rarity)
@@ -40,12 +40,12 @@ public class RewardContainter
     /// </summary>
     public Reward GetReward()
     {
-        float maxiumRarity = 0.0f;
+        float totalRarity = 0.0f;
         for (int i = 0; i < this.rewardList.Count; i++)
         {
-            maxiumRarity += this.rewardList[i].rarity;
+            totalRarity += this.rewardList[i].rarity;
         }
-        float randomValue = Random.Range(0, maxiumRarity);
+        float randomValue = Random.Range(0, totalRarity);
         for (int i = 0; i < this.rewardList.Count; i++)
         {
             if (randomValue <= this.rewardList[i].rarity)
