@@ -77,8 +77,8 @@ public class QuestStorage : ScriptableObject
     /// </summary>
     public void UpdateData(string json)
     {
-        var AllQuestsData = JsonUtility.FromJson<AllQuestsData>(json);
-        QuestDataList = AllQuestsData.allQuestsData;
+        var allQuestsData = JsonUtility.FromJson<AllQuestsData>(json);
+        QuestDataList = allQuestsData.allQuestsData;
         LoadData();
     }
 }
