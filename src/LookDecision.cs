@@ -8,8 +8,7 @@ using UnityEngine;
 public class LookDecision : EnemyDecision
 {
     public override bool Decide(EnemyStateController controller) {
-        bool targetVisible = Look(controller);
-        return targetVisible;
+        return Look(controller);
     }
 
     private bool Look(EnemyStateController controller) {

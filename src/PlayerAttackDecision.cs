@@ -10,8 +10,7 @@ public class PlayerAttackDecision : PlayerDecision
 
     public override bool Decide(PlayerStateController controller)
     {
-        bool attack = Attack(controller);
-        return attack;
+        return Attack(controller);
     }
 
     private bool Attack(PlayerStateController controller)

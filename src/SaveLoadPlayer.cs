@@ -25,8 +25,7 @@ public class SaveLoadPlayer
 
     public string SendPlayer(PlayerStats playerStats)
     {
-        var json = JsonUtility.ToJson(playerStats);
-        return json;
+        return JsonUtility.ToJson(playerStats);
     }
 
 
@@ -38,7 +37,6 @@ public class SaveLoadPlayer
             Debug.Log("No player save!");
             return new PlayerStats();
         }
-        var playerStats = PlayerStats.CreateFromJson(PlayerPrefs.GetString(playerPrefsKey, string.Empty));
-        return playerStats;
+        return PlayerStats.CreateFromJson(PlayerPrefs.GetString(playerPrefsKey, string.Empty));
     }
 }

@@ -21,13 +21,10 @@ public class SaveLoadTimer
     {
         if (PlayerPrefs.GetString(timerName + TimerKeyPostfix, String.Empty) == string.Empty)
         {
-            var dateForPostpone = DateTime.Now - timeSpan;
-
-            return dateForPostpone;
+            return DateTime.Now - timeSpan;
         }
         JsonDateTime jsonDateTime = JsonUtility.FromJson<JsonDateTime>(PlayerPrefs.GetString(timerName + TimerKeyPostfix, String.Empty));
 
-        DateTime dateTime = (DateTime)jsonDateTime;
-        return dateTime;
+        return (DateTime)jsonDateTime;
     }
 }
