@@ -10,11 +10,11 @@ public class ActiveStateDecision : EnemyDecision
     public override bool Decide(EnemyStateController controller)
     {
         bool targetVisible = false;
-        EnemyCallEnemyAbility aBility = controller.GetComponent<EnemyCallEnemyAbility>();
+        EnemyCallEnemyAbility enemyCallEnemyAbility = controller.GetComponent<EnemyCallEnemyAbility>();
 
-        if (controller.playerStatsSO.IsPlayerDie()==false && aBility != null)
+        if (controller.playerStatsSO.IsPlayerDie()==false && enemyCallEnemyAbility != null)
         {
-            targetVisible = controller.chaseTarget.gameObject.activeSelf && Vector3.Distance(controller.transform.position, controller.playerPosition.value) < aBility.playerDetectRadius;
+            targetVisible = controller.chaseTarget.gameObject.activeSelf && Vector3.Distance(controller.transform.position, controller.playerPosition.value) < enemyCallEnemyAbility.playerDetectRadius;
         }
 
         return targetVisible;

@@ -75,24 +75,24 @@ public class EnemyDetector : MonoBehaviour
 
         // The current enemy stays the starting candidate while it is still among the hits (a dead
         // enemy leaves the Enemy layer and so the hits).
-        Transform t = targets[0].transform;
+        Transform closest = targets[0].transform;
         for (int i = 0; i < targets.Length; i++)
         {
             if (currentEnemy != null && targets[i].transform == currentEnemy)
             {
-                t = currentEnemy;
+                closest = currentEnemy;
                 break;
             }
         }
         for (int i = 0; i < targets.Length; i++)
         {
-            if (Vector3.Distance(targets[i].transform.position, transform.position) + deltaDistance < Vector3.Distance(t.position, transform.position))
+            if (Vector3.Distance(targets[i].transform.position, transform.position) + deltaDistance < Vector3.Distance(closest.position, transform.position))
             {
-                t = targets[i].transform;
+                closest = targets[i].transform;
             }
         }
 
-        SetTarget(t);
+        SetTarget(closest);
     }
 
     /// <summary>

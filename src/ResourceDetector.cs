@@ -102,50 +102,50 @@ public class ResourceDetector : MonoBehaviour
         {
             // The current resource is kept as the starting candidate while it is still valid, so a
             // target stays selected across scans.
-            Transform t = currentResource == null || !currentResource.gameObject.activeInHierarchy || (mask.value & (1 << currentResource.gameObject.layer)) == 0 ? targets[0].transform : currentResource;
+            Transform closest = currentResource == null || !currentResource.gameObject.activeInHierarchy || (mask.value & (1 << currentResource.gameObject.layer)) == 0 ? targets[0].transform : currentResource;
             for (int i = 0; i < targets.Length; i++)
             {
                 // A new target wins only if it is closer by more than deltaDistance; with 0.5, a
                 // target at 2.0 does not replace one at 2.3, which stops flicker between close
                 // resources.
-                if (Vector3.Distance(targets[i].transform.position, transform.position) + deltaDistance < Vector3.Distance(t.transform.position, transform.position))
+                if (Vector3.Distance(targets[i].transform.position, transform.position) + deltaDistance < Vector3.Distance(closest.transform.position, transform.position))
                 {
-                    t = targets[i].transform;
+                    closest = targets[i].transform;
                 }
             }
 
-            currentResource = t.transform;
+            currentResource = closest.transform;
 
             highlighTransform.gameObject.SetActive(true);
             highlighTransform.position = currentResource.position + offset;
 
-            CollectableGameObject highlightOpacity = currentResource.GetComponent<CollectableGameObject>();
+            CollectableGameObject collectable = currentResource.GetComponent<CollectableGameObject>();
 
             // Hand is checked by equality and the tools by mask, so a resource needing both Hand
             // and a tool flag goes to the tool branch.
-            if (highlightOpacity.requireInstrumentType == InstrumentType.Hand)
+            if (collectable.requireInstrumentType == InstrumentType.Hand)
             {
                 InvokeButton(InstrumentType.Hand, true);
             }
-            else if ((highlightOpacity.requireInstrumentType & Axe) != 0)
+            else if ((collectable.requireInstrumentType & Axe) != 0)
             {
                 // Any axe tier maps to the IronAxe button; the same holds for hoe and pickaxe
                 // below, so the button shows the tool family, not the tier.
                 InvokeButton(InstrumentType.IronAxe, true);
             }
-            else if ((highlightOpacity.requireInstrumentType & Hoe) != 0)
+            else if ((collectable.requireInstrumentType & Hoe) != 0)
             {
                 InvokeButton(InstrumentType.IronHoe, true);
             }
-            else if ((highlightOpacity.requireInstrumentType & Pickaxe) != 0)
+            else if ((collectable.requireInstrumentType & Pickaxe) != 0)
             {
                 InvokeButton(InstrumentType.IronPickaxe, true);
 
             }
 
-            if (highlightOpacity != null)
+            if (collectable != null)
             {
-                highlighTransform.localScale = vector3One * highlightOpacity.canvasScaler;
+                highlighTransform.localScale = vector3One * collectable.canvasScaler;
             }
         }
         else
