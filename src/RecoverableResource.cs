@@ -4,8 +4,8 @@ using UnityEngine;
 
 public class RecoverableResource : MonoBehaviour
 {
-    System.DateTime time1;
-    System.DateTime time2;
+    System.DateTime timerStart;
+    System.DateTime now;
     public Transform resource;
     public float timer = 1.5f;
     bool isActive = true;
@@ -19,10 +19,10 @@ public class RecoverableResource : MonoBehaviour
     {
         // The key joins scene, name and position, each part set off by "_".
         nameSave = $"{gameObject.scene.name}" + "_" + name + "_" + $"{transform.position.x}" + "_" + $"{transform.position.y}" + "_" + $"{transform.position.z}";
-        this.time1 = new SaveLoadResource().LoadResourceTimer(nameSave, System.TimeSpan.FromSeconds(timer));
-        time2 = System.DateTime.Now;
+        this.timerStart = new SaveLoadResource().LoadResourceTimer(nameSave, System.TimeSpan.FromSeconds(timer));
+        now = System.DateTime.Now;
         // Shows the resource right away if the saved timer has already passed.
-        if (time2 - time1 >= System.TimeSpan.FromSeconds(timer))
+        if (now - timerStart >= System.TimeSpan.FromSeconds(timer))
         {
             resource.gameObject.SetActive(true);
             PlayerPrefs.DeleteKey(nameSave);
@@ -54,21 +54,21 @@ public class RecoverableResource : MonoBehaviour
                 // respawn back.
                 if (!timerSet)
                 {
-                    time1 = System.DateTime.Now;
+                    timerStart = System.DateTime.Now;
                     timerSet = true;
                 }
                 // The timer is saved while the resource is gone, so the wait continues after
                 // reloading.
-                new SaveLoadResource().SaveResourceTimer(nameSave, time1);
+                new SaveLoadResource().SaveResourceTimer(nameSave, timerStart);
             }
             if (!isActive)
             {
-                time2 = System.DateTime.Now;
-                timeTeResp = (time2 - time1).TotalSeconds;
-                if (time2 - time1 > System.TimeSpan.FromSeconds(timer))
+                now = System.DateTime.Now;
+                timeTeResp = (now - timerStart).TotalSeconds;
+                if (now - timerStart > System.TimeSpan.FromSeconds(timer))
                 {
                     isActive = true;
-                    time1 = System.DateTime.Now;
+                    timerStart = System.DateTime.Now;
                     if (resource != null)
                     {
                         resource.gameObject.SetActive(true);

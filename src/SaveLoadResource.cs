@@ -8,8 +8,8 @@ public class SaveLoadResource
 {
     public void SaveResourceTimer(string resourceName, DateTime dateTime)
     {
-        string time = JsonUtility.ToJson((JsonDateTime)dateTime);
-        PlayerPrefs.SetString(resourceName, time);
+        string json = JsonUtility.ToJson((JsonDateTime)dateTime);
+        PlayerPrefs.SetString(resourceName, json);
     }
 
     /// <summary>
