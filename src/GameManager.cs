@@ -646,11 +646,11 @@ public class GameManager : MonoBehaviour
         allQuestsData.googleID = playerManager.currentPlayerStats.googleID;
         for (int i = 0; i < playerQuests.quests.Count; i++)
         {
-            var temp = new QuestControllerData();
-            temp.questID = playerQuests.quests[i].quest.questID;
-            temp.questControllerData = JsonUtility.ToJson(playerQuests.quests[i]);
+            var questData = new QuestControllerData();
+            questData.questID = playerQuests.quests[i].quest.questID;
+            questData.questControllerData = JsonUtility.ToJson(playerQuests.quests[i]);
 
-            allQuestsData.questsData.Add(temp);
+            allQuestsData.questsData.Add(questData);
         }
         var starQuestdata = new QuestControllerData();
         starQuestdata.questID = playerQuests.starQuest.quest.questID;
@@ -724,22 +724,22 @@ public class GameManager : MonoBehaviour
 
         var playerPlot = playerManager.GetComponent<PlotController>();
 
-        var tmp = new QuestControllerData();
+        var plotQuestData = new QuestControllerData();
         if (playerPlot.currentQuest.quest != null)
 		{
-            tmp.questID = playerPlot.currentQuest.quest.questID;
+            plotQuestData.questID = playerPlot.currentQuest.quest.questID;
         }
         else
 		{
-            tmp.questID = -1;
+            plotQuestData.questID = -1;
         }
-        tmp.questControllerData = JsonUtility.ToJson(playerPlot.currentQuest);
+        plotQuestData.questControllerData = JsonUtility.ToJson(playerPlot.currentQuest);
         var allQuestsData = new AllQuestControllersData();
-        allQuestsData.questsData.Add(tmp);
+        allQuestsData.questsData.Add(plotQuestData);
 
         allQuestsData.googleID = currentID;
         
-        var encodedText = UTF8Encoding.UTF8.GetBytes(JsonUtility.ToJson(tmp));
+        var encodedText = UTF8Encoding.UTF8.GetBytes(JsonUtility.ToJson(plotQuestData));
         UnityWebRequest www = UnityWebRequest.Put(url, encodedText);
 
         www.method = "POST";
@@ -834,10 +834,10 @@ public class GameManager : MonoBehaviour
     public IEnumerator UploadCraftQueue()
     {
         string url = webAddress + "items-in-craft";
-        var cq = new AllItemsInCraft();
-        cq.itemsInCraft = playerStatsSO.craftQueueController.craftQueue;
-        cq.googleID = playerManager.currentPlayerStats.googleID;
-        var encodedText = UTF8Encoding.UTF8.GetBytes(JsonUtility.ToJson(cq));
+        var allItemsInCraft = new AllItemsInCraft();
+        allItemsInCraft.itemsInCraft = playerStatsSO.craftQueueController.craftQueue;
+        allItemsInCraft.googleID = playerManager.currentPlayerStats.googleID;
+        var encodedText = UTF8Encoding.UTF8.GetBytes(JsonUtility.ToJson(allItemsInCraft));
         UnityWebRequest www = UnityWebRequest.Put(url, encodedText);
         www.method = "POST";
         www.SetRequestHeader("Content-Type", "application/json");
