@@ -36,14 +36,14 @@ public class TravelController : MonoBehaviour
     DateTime lastSave;
     DateTime nowTime;
 
-    string gameMan = "GameManager";
+    string gameManagerTag = "GameManager";
     string urlString = GameManager.webAddress;
 
     private float addPowerTimer = 60;
     private int addPower = 5;
     private void OnEnable()
     {
-        gameManager = GameObject.FindGameObjectWithTag(gameMan).GetComponent<GameManager>();
+        gameManager = GameObject.FindGameObjectWithTag(gameManagerTag).GetComponent<GameManager>();
         playerStatsSO.travelController = this;
         StartCoroutine(GetStartTravelingTime());
         StartCoroutine(GetPowerPoint());
